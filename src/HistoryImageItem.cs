@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class HistoryImageItem {
+	public int si;
+	public int[] id;
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+
+public class fly : MonoBehaviour
+{
+	public Vector3 dir;
+	public Vector3 transfDir;
+	
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		Matrix4x4 mt=new Matrix4x4();
+		mt.SetTRS(Vector3.zero,this.transform.rotation,new Vector3(1,1,1));
+		Vector3 tdir=mt.MultiplyVector(dir);
+		transfDir=new Vector3(tdir.x,tdir.y,tdir.z);
+		
+		this.transform.position+=transfDir*10*Time.deltaTime;
+	}
+}
