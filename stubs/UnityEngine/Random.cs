@@ -1,0 +1,28 @@
+// Stand-in for Unity's Random: random numbers from one shared, seedable System.Random.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static System.Random rng = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
+
+        // Both ends inclusive.
+        public static float Range(float min, float max)
+        {
+            double t = rng.Next() / (double)(int.MaxValue - 1);
+            return (float)(min + (max - min) * t);
+        }
+
+        // max exclusive; min == max returns min; min > max gives a value in (max, min].
+        public static int Range(int min, int max)
+        {
+            if (min < max) return (int)(min + rng.NextInt64((long)max - min));
+            if (min > max) return (int)(min - rng.NextInt64((long)min - max));
+            return min;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Unity's Time: the host's fixed frame step, scaled by timeScale for game time.
+namespace UnityEngine
+{
+  public static class Time
+  {
+    public static float timeScale = 1f;
+    public static float deltaTime { get; internal set; }
+    public static float unscaledDeltaTime { get; internal set; }
+    public static float realtimeSinceStartup { get; internal set; }
+    public static float time { get; internal set; }
+    public static int frameCount { get; internal set; }
+  }
+}
