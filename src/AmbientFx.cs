@@ -8,7 +8,7 @@ public class AmbientFx : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if (LevelInfo.Instance.season == LevelInfo.seasonType.forest && LevelInfo.Instance.level != 1) { // лес
+		if (LevelInfo.Instance.season == LevelInfo.seasonType.startLoc && LevelInfo.Instance.level != 1) { // лес
 			aSrcId = Effect.Instance.Play(Effect.sn.forest, true);
 		} else if (LevelInfo.Instance.season == LevelInfo.seasonType.underGround) { //пещера
 			aSrcId = Effect.Instance.Play(Effect.sn.cave, true);

@@ -52,7 +52,7 @@ public class DPlace : MonoBehaviour
         }
     }
     
-	public bool SendWorker(TE.anim_t animType, int specificNodeId, DWorkManager.SendMessDelegate SendMessDelegate){
+	public bool SendWorker(TE.anim_t animType, int specificNodeId = -1, DWorkManager.SendMessDelegate SendMessDelegate = null){
 		List<int> outIdW = new List<int>();
 
         int needId = specificNodeId;

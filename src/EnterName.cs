@@ -43,7 +43,7 @@ public class EnterName : MonoBehaviour {
 
     okBtn.Text = Lang.GetText(19);
 
-    if (dMain.Instance.curLang == dMain.LangType.EN) cancelBtn.textMesh.scale = new Vector3(0.8f, 0.8f, 1 );
+    if (dMain.Instance.curLang == Lang.langs.eng) cancelBtn.textMesh.scale = new Vector3(0.8f, 0.8f, 1 );
     cancelBtn.Text = Lang.GetText(20);
   }
 }

@@ -1081,7 +1081,7 @@ public class FreePlace : Base
 	{
 		if(IsHouse())
 		{	
-			TaskMan.Instance.AddInfoTask((TaskMan.TaskType.houses1 + Level -1), val);
+			TaskMan.Instance.AddInfoTask((TaskMan.TaskType.house1 + Level -1), val);
 		}
 		else if(objType == TE.GameObjType.sawmill)
 		{
@@ -1103,12 +1103,12 @@ public class FreePlace : Base
 	
 	void AddTaskInfoAboutUpgratedHouse(int val)
 	{
-		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.upgradedHouses1 + Level -1), val);
+		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.house1up + Level -1), val);
 	}
 	
 	void AddTaskInfoAboutDefenseHouse(int val)
 	{
-		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.defenseHouses1 + Level -1), val);
+		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.house1def + Level -1), val);
 	}
 	
 	void DropProductAftetDestroy(TE.GameObjType type)

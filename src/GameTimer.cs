@@ -70,7 +70,7 @@ public class GameTimer : MonoBehaviour {
     progress.Visible = true;
     changeAlpha = new CustomUtil.ChangeValueF(1.5f, SetAlpha);
     int level = LevelInfo.Instance.level-1;
-    if (G.curProfile.CurProgress.mode == ProfileItem.ProgrMode.usual) {
+    if (G.curProfile.CurProgress.mode == ProfileItem.ProgrMode.normal) {
       goldTime = LevelList.Instance.items[level].timeGold;
       silverTime = LevelList.Instance.items[level].timeSilver;
       bronzeTime = LevelList.Instance.items[level].timeBronze;

@@ -47,7 +47,7 @@ public class History : MonoBehaviour {
   public void Initialize() {
     skip.Text = Lang.GetText(29);
     skip.OnMouseDown = Complete;
-    if (dMain.Instance.curLang == dMain.LangType.EN) skip.textMesh.scale = new Vector3(0.9f, 0.9f, 1 );
+    if (dMain.Instance.curLang == Lang.langs.eng) skip.textMesh.scale = new Vector3(0.9f, 0.9f, 1 );
     curHistory = -1;
     Visible = false;
   }

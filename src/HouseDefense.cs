@@ -95,7 +95,7 @@ public class HouseDefense : MonoBehaviour
 	public void SetType()
 	{
 		// Seasons not listed here leave the type unchanged.
-		if (LevelInfo.Instance.season == LevelInfo.seasonType.bog)
+		if (LevelInfo.Instance.season == LevelInfo.seasonType.startLoc)
 		{
 			this.Type = HouseDefense.housAttach_t.garden;
 		}

@@ -364,7 +364,7 @@ public class MiddleGI : MonoBehaviour
     public void SetMode(TE.GameObjType type, TE.GameObjState state)
     {
         SprModes mode = SprModes.none;
-        if (state == TE.GameObjState.destroid)
+        if (state == TE.GameObjState.broken)
         {
             mode = info[(int)type].broken;
             if (type >= TE.GameObjType.house1 && type <= TE.GameObjType.house4 && LevelInfo.Instance.season == LevelInfo.seasonType.winter)
@@ -527,53 +527,53 @@ public class MiddleGI : MonoBehaviour
     private void InitializeObjectInfo()
     {
         info = new objectInfo[44];
-        info[(int)TE.GameObjType.tower] = new objectInfo(108, Lang.GetText(200), Lang.GetText(250), SprModes.none, SprModes.none);
-        info[(int)TE.GameObjType.townhall] = new objectInfo(122, Lang.GetText(201), Lang.GetText(251), SprModes.none, SprModes.Hireworker);
-        info[(int)TE.GameObjType.hidHouse] = new objectInfo(66, Lang.GetText(202), Lang.GetText(252), SprModes.none, SprModes.HouseBuilding);
+        info[(int)TE.GameObjType.none] = new objectInfo(108, Lang.GetText(200), Lang.GetText(250), SprModes.none, SprModes.none);
+        info[(int)TE.GameObjType.mainHouse] = new objectInfo(122, Lang.GetText(201), Lang.GetText(251), SprModes.none, SprModes.Hireworker);
+        info[(int)TE.GameObjType.place] = new objectInfo(66, Lang.GetText(202), Lang.GetText(252), SprModes.none, SprModes.HouseBuilding);
         info[(int)TE.GameObjType.house1] = new objectInfo(101, Lang.GetText(203), Lang.GetText(253), SprModes.RepairDestroy, SprModes.UpgradeDestroy);
         info[(int)TE.GameObjType.house2] = new objectInfo(95, Lang.GetText(204), Lang.GetText(254), SprModes.RepairDestroy, SprModes.UpgradeDestroy);
         info[(int)TE.GameObjType.house3] = new objectInfo(97, Lang.GetText(205), Lang.GetText(255), SprModes.RepairDestroy, SprModes.UpgradeDestroy);
         info[(int)TE.GameObjType.house4] = new objectInfo(102, Lang.GetText(206), Lang.GetText(256), SprModes.RepairDestroy, SprModes.UpgradeDestroy);
         info[(int)TE.GameObjType.sawmill] = new objectInfo(110, Lang.GetText(207), Lang.GetText(257), SprModes.RepairDestroy, SprModes.ExchangeWoodDestroy);
-        info[(int)TE.GameObjType.supermarket] = new objectInfo(98, Lang.GetText(208), Lang.GetText(258), SprModes.RepairDestroy, SprModes.ExchangeFoodDestroy);
-        info[(int)TE.GameObjType.hospital] = new objectInfo(117, Lang.GetText(209), Lang.GetText(259), SprModes.RepairDestroy, SprModes.OnlyDestroy);
-        info[(int)TE.GameObjType.laboratory] = new objectInfo(120, Lang.GetText(210), Lang.GetText(260), SprModes.RepairDestroy, SprModes.Bonus12Destroy);
-        info[(int)TE.GameObjType.maraca] = new objectInfo(107, Lang.GetText(211), Lang.GetText(261), SprModes.Repair, SprModes.InviteLeave);
-        info[(int)TE.GameObjType.dolomiteFactory] = new objectInfo(113, Lang.GetText(212), Lang.GetText(262), SprModes.Repair, SprModes.InviteLeave);// завод камня
-        info[(int)TE.GameObjType.bmp] = new objectInfo(121, Lang.GetText(222), Lang.GetText(272), SprModes.Repair, SprModes.InviteLeave);
-        info[(int)TE.GameObjType.pioner] = new objectInfo(111, Lang.GetText(213), Lang.GetText(263), SprModes.Repair, SprModes.none);// избушка пинируэра
-        info[(int)TE.GameObjType.prospectorHouse] = new objectInfo(106, Lang.GetText(217), Lang.GetText(267), SprModes.Repair, SprModes.none);// избушка грохаллы для шахты
-        info[(int)TE.GameObjType.museum] = new objectInfo(123, Lang.GetText(218), Lang.GetText(268), SprModes.Repair, SprModes.none);// музей грохаллы зимой
-        info[(int)TE.GameObjType.granny] = new objectInfo(128, Lang.GetText(223), Lang.GetText(273), SprModes.Agreement, SprModes.none);
-        info[(int)TE.GameObjType.herbalist] = new objectInfo(112, Lang.GetText(224), Lang.GetText(274), SprModes.Agreement, SprModes.none);
-        info[(int)TE.GameObjType.knight] = new objectInfo(115, Lang.GetText(230), Lang.GetText(280), SprModes.Agreement, SprModes.none);
-        info[(int)TE.GameObjType.doctor] = new objectInfo(126, Lang.GetText(234), Lang.GetText(284), SprModes.Agreement, SprModes.none);
-        info[(int)TE.GameObjType.biologist] = new objectInfo(130, Lang.GetText(238), Lang.GetText(288), SprModes.Agreement, SprModes.none);
-        info[(int)TE.GameObjType.oil] = new objectInfo(94, Lang.GetText(220), Lang.GetText(270), SprModes.Repair, SprModes.none);
-        info[(int)TE.GameObjType.gathering] = new objectInfo(114, Lang.GetText(214), Lang.GetText(264), SprModes.Repair, SprModes.none);
+        info[(int)TE.GameObjType.market] = new objectInfo(98, Lang.GetText(208), Lang.GetText(258), SprModes.RepairDestroy, SprModes.ExchangeFoodDestroy);
+        info[(int)TE.GameObjType.bank] = new objectInfo(117, Lang.GetText(209), Lang.GetText(259), SprModes.RepairDestroy, SprModes.OnlyDestroy);
+        info[(int)TE.GameObjType.lab] = new objectInfo(120, Lang.GetText(210), Lang.GetText(260), SprModes.RepairDestroy, SprModes.Bonus12Destroy);
+        info[(int)TE.GameObjType.fruitfarm] = new objectInfo(107, Lang.GetText(211), Lang.GetText(261), SprModes.Repair, SprModes.InviteLeave);
+        info[(int)TE.GameObjType.goldMine] = new objectInfo(113, Lang.GetText(212), Lang.GetText(262), SprModes.Repair, SprModes.InviteLeave);// завод камня
+        info[(int)TE.GameObjType.foresterHouse] = new objectInfo(121, Lang.GetText(222), Lang.GetText(272), SprModes.Repair, SprModes.InviteLeave);
+        info[(int)TE.GameObjType.bridge] = new objectInfo(111, Lang.GetText(213), Lang.GetText(263), SprModes.Repair, SprModes.none);// избушка пинируэра
+        info[(int)TE.GameObjType.rails] = new objectInfo(106, Lang.GetText(217), Lang.GetText(267), SprModes.Repair, SprModes.none);// избушка грохаллы для шахты
+        info[(int)TE.GameObjType.trainBuild] = new objectInfo(123, Lang.GetText(218), Lang.GetText(268), SprModes.Repair, SprModes.none);// музей грохаллы зимой
+        info[(int)TE.GameObjType.gendalf] = new objectInfo(128, Lang.GetText(223), Lang.GetText(273), SprModes.Agreement, SprModes.none);
+        info[(int)TE.GameObjType.plant] = new objectInfo(112, Lang.GetText(224), Lang.GetText(274), SprModes.Agreement, SprModes.none);
+        info[(int)TE.GameObjType.yeti] = new objectInfo(115, Lang.GetText(230), Lang.GetText(280), SprModes.Agreement, SprModes.none);
+        info[(int)TE.GameObjType.robot] = new objectInfo(126, Lang.GetText(234), Lang.GetText(284), SprModes.Agreement, SprModes.none);
+        info[(int)TE.GameObjType.mermaid] = new objectInfo(130, Lang.GetText(238), Lang.GetText(288), SprModes.Agreement, SprModes.none);
+        info[(int)TE.GameObjType.powerStation] = new objectInfo(94, Lang.GetText(220), Lang.GetText(270), SprModes.Repair, SprModes.none);
+        info[(int)TE.GameObjType.fire] = new objectInfo(114, Lang.GetText(214), Lang.GetText(264), SprModes.Repair, SprModes.none);
         
-        info[(int)TE.GameObjType.foundation] = new objectInfo(119, Lang.GetText(215), Lang.GetText(265), SprModes.Repair, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.festival] = new objectInfo(119, Lang.GetText(215), Lang.GetText(265), SprModes.Repair, SprModes.InviteLeaveMany);
 
-        info[(int)TE.GameObjType.castle] = new objectInfo(109, Lang.GetText(225), Lang.GetText(275), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.menhir] = new objectInfo(96, Lang.GetText(226), Lang.GetText(276), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.forest] = new objectInfo(100, Lang.GetText(236), Lang.GetText(286), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.bog] = new objectInfo(99, Lang.GetText(237), Lang.GetText(287), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.iglooMuseum] = new objectInfo(127, Lang.GetText(233), Lang.GetText(283), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.mining] = new objectInfo(129, Lang.GetText(227), Lang.GetText(277), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.castle3]= new objectInfo(125, Lang.GetText(232), Lang.GetText(282), SprModes.none, SprModes.InviteLeaveMany);
-        info[(int)TE.GameObjType.stadium] = new objectInfo(105, Lang.GetText(235), Lang.GetText(285), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.titanic] = new objectInfo(109, Lang.GetText(225), Lang.GetText(275), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.temple] = new objectInfo(96, Lang.GetText(226), Lang.GetText(276), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.barrel] = new objectInfo(100, Lang.GetText(236), Lang.GetText(286), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.stonePit] = new objectInfo(99, Lang.GetText(237), Lang.GetText(287), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.refrigerator] = new objectInfo(127, Lang.GetText(233), Lang.GetText(283), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.trolley] = new objectInfo(129, Lang.GetText(227), Lang.GetText(277), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.airship]= new objectInfo(125, Lang.GetText(232), Lang.GetText(282), SprModes.none, SprModes.InviteLeaveMany);
+        info[(int)TE.GameObjType.rum] = new objectInfo(105, Lang.GetText(235), Lang.GetText(285), SprModes.none, SprModes.InviteLeaveMany);
 
-        info[(int)TE.GameObjType.min] = new objectInfo(104, Lang.GetText(216), Lang.GetText(266), SprModes.Repair, SprModes.none);// карьер
+        info[(int)TE.GameObjType.stairs] = new objectInfo(104, Lang.GetText(216), Lang.GetText(266), SprModes.Repair, SprModes.none);// карьер
 
-        info[(int)TE.GameObjType.bank] = new objectInfo(118, Lang.GetText(221), Lang.GetText(271), SprModes.none, SprModes.Change);
+        info[(int)TE.GameObjType.troll] = new objectInfo(118, Lang.GetText(221), Lang.GetText(271), SprModes.none, SprModes.Change);
 
-        info[(int)TE.GameObjType.totemForFloat] = new objectInfo(93, Lang.GetText(228), Lang.GetText(278), SprModes.Totem, SprModes.none);// тотем
-        info[(int)TE.GameObjType.ufolog] = new objectInfo(124, Lang.GetText(231), Lang.GetText(281), SprModes.Repair, SprModes.none);
-        info[(int)TE.GameObjType.crane] = new objectInfo(103, Lang.GetText(219), Lang.GetText(269), SprModes.Repair, SprModes.none);// кран
-        info[(int)TE.GameObjType.androidmedic] = new objectInfo(142, Lang.GetText(239), Lang.GetText(289), SprModes.Hydrant, SprModes.none);
-        info[(int)TE.GameObjType.makingTNT] = new objectInfo(169, Lang.GetText(240), Lang.GetText(290), SprModes.none, SprModes.MakeTNT);
-        info[(int)TE.GameObjType.liquidatorTNT] = new objectInfo(170, Lang.GetText(241), Lang.GetText(291), SprModes.none, SprModes.Explode);
-        info[(int)TE.GameObjType.labTree] = new objectInfo(116, Lang.GetText(229), Lang.GetText(279), SprModes.Repair, SprModes.InviteLeaveMany);// лаба с деревом
+        info[(int)TE.GameObjType.totem] = new objectInfo(93, Lang.GetText(228), Lang.GetText(278), SprModes.Totem, SprModes.none);// тотем
+        info[(int)TE.GameObjType.lamp] = new objectInfo(124, Lang.GetText(231), Lang.GetText(281), SprModes.Repair, SprModes.none);
+        info[(int)TE.GameObjType.lift] = new objectInfo(103, Lang.GetText(219), Lang.GetText(269), SprModes.Repair, SprModes.none);// кран
+        info[(int)TE.GameObjType.hydrant] = new objectInfo(142, Lang.GetText(239), Lang.GetText(289), SprModes.Hydrant, SprModes.none);
+        info[(int)TE.GameObjType.tnt] = new objectInfo(169, Lang.GetText(240), Lang.GetText(290), SprModes.none, SprModes.MakeTNT);
+        info[(int)TE.GameObjType.blockage] = new objectInfo(170, Lang.GetText(241), Lang.GetText(291), SprModes.none, SprModes.Explode);
+        info[(int)TE.GameObjType.waterTower] = new objectInfo(116, Lang.GetText(229), Lang.GetText(279), SprModes.Repair, SprModes.InviteLeaveMany);// лаба с деревом
     }
 
     private void InitMidMode()

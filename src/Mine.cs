@@ -121,7 +121,7 @@ public class Mine : Base
 					bool hasMore = amountRes - curAmountRes > 0;
 					if (!hasMore) curAmountRes = amountRes;
 
-					G.Drop.Drop(typeRes, curAmountRes, new Vector3(transf.position.x, transf.position.y - 50, 0));
+					G.Drop.Drop(typeRes, curAmountRes, new Vector3(transf.position.x, transf.position.y - 50, 0), 0, false);
 					amountRes -= curAmountRes;
 
 					if (MineType == eMineType.GoldMine) Achieve.AddInfo(Achieve.Types.mineGold, curAmountRes);

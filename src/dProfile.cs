@@ -89,7 +89,7 @@ public class dProfile : MonoBehaviour {
     StreamReader reader = new StreamReader(filePath);
     try {
       profile = (ProfileList)serializer.Deserialize(reader);
-    } catch (System.Xml.XmlException) {
+    } catch (Exception e) when (e is System.Xml.XmlException || e.InnerException is System.Xml.XmlException) {
       noProfile = true;
       profile = new ProfileList();
       profile.curProfile = 0;

@@ -11,6 +11,8 @@ public class DataTests
     Assert.Equal("OK", Lang.GetText(19));
     Assert.Equal("Level 7", Lang.GetTextWithNum(26, 7));
     Assert.Equal("Hello, Ann!", Lang.GetTextWithText(21, "Ann"));
+    Assert.Equal("Delete this player?", Lang.GetText(51));
+    Assert.Contains("\n", Lang.GetText(50));
     Assert.Null(Lang.GetText(3));
   }
 

@@ -9,6 +9,7 @@ namespace UnityEngine
     public static int width { get; private set; } = 1024;
     public static int height { get; private set; } = 768;
     public static bool fullScreen { get; set; }
+    public static bool showCursor { get; set; } = true;
     public static Resolution[] resolutions { get { return modes; } }
 
     public static void SetResolution(int w, int h, bool fullscreen)

@@ -1,0 +1,39 @@
+using System.IO;
+using UnityEngine;
+
+// Each test starts the game anew through the host, with its own profile folder.
+public abstract class GameTest : IDisposable
+{
+  readonly string home = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+  protected GameTest()
+  {
+    Directory.CreateDirectory(Path.Combine(home, "config"));
+    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, "config"));
+  }
+
+  public void Dispose() { Directory.Delete(home, true); }
+
+  protected string ProfileFile { get { return Directory.GetFiles(home, "*Profiles.xml").Single(); } }
+
+  // From the start to the first screen of the menu (the name entry on a first run).
+  protected static void ToMenu(bool survey = false)
+  {
+    Runner.Start(survey);
+    Runner.Wait(9);
+  }
+
+  protected static void EnterName(string name)
+  {
+    Runner.Type(new string('\b', 12) + name);
+    Runner.Click("nameOk");
+  }
+
+  protected static void NewPlayer(string name)
+  {
+    EnterName(name);
+    Runner.Wait(8);
+  }
+
+  protected static bool Shows(string text) { return Runner.Look().Any(l => l.Contains(text)); }
+}
