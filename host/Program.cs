@@ -1,6 +1,7 @@
 // The start: plays Unity's part for the game. Options: --survey (the survey build's two inspector
 // flags), --level N (level N's scene opened on its own). Then one command a line on standard input:
 //   click NAME [INDEX]   press and release the mouse on a shown object (name or path)
+//   clickat X Y          press and release the mouse at a point of the 1024x768 screen
 //   key KEYCODE          press a key (e.g. Escape)
 //   type TEXT            type text (\b is backspace)
 //   wait SECONDS         let the game run

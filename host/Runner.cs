@@ -74,7 +74,11 @@ public static class Runner
 
   public static void Key(KeyCode key) { Engine.KeyDown(key); Frames(1); }
 
-  public static void Type(string text) { Engine.TypeText(text.Replace("\\b", "\b")); Frames(1); }
+  // One character a frame, as a player types.
+  public static void Type(string text)
+  {
+    foreach (char c in text.Replace("\\b", "\b")) { Engine.TypeText(c.ToString()); Frames(1); }
+  }
 
   // The texts shown: every text mesh on the screen whose renderer is on, "name: text".
   public static List<string> Look()
@@ -105,6 +109,10 @@ public static class Runner
         bool indexed = a.Length > 1 && int.TryParse(a[a.Length - 1], out index);
         string name = indexed ? string.Join(" ", a.Take(a.Length - 1)) : arg;
         if (!Click(name, index)) output.WriteLine("no object " + arg);
+        break;
+      case "clickat":
+        string[] xy = arg.Split(' ');
+        ClickAt(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
         break;
       case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
       case "type": Type(arg); break;

@@ -55,7 +55,7 @@ public class History : MonoBehaviour {
   public void MyUpdate() {
     if (curHistory > -1) {
       skip.MyUpdate();
-      if (dMain.isMouseClickDown) ShowNext();
+      if (dMain.isMouseClickDown && curHistory > -1) ShowNext();
     }
   }
 

@@ -455,6 +455,8 @@ public class MainMenu : MonoBehaviour {
     {
         bookAnim.Play("close");
         map.Leave();
+        G.YNMess.okBtn.OnMouseUp = OnYNMessageOk; //the map's expert mode question took them
+        G.YNMess.cancelBtn.OnMouseUp = OnYNMessageCancel;
         mmCam.Move(MMCamera.point.main);
     }
     #endregion

@@ -46,6 +46,9 @@ namespace UnityEngine
       return obj;
     }
 
+    // The screen modes this machine offers (Screen.resolutions), smallest first.
+    public static void SetResolutions(params Resolution[] modes) { Screen.modes = modes; }
+
     public static void MouseTo(float x, float y) { Input.mouse = new Vector3(x, y, 0); }
     public static void MouseDown() { Input.buttonsDown.Add(0); Input.buttonsHeld.Add(0); }
     public static void MouseUp() { Input.buttonsUp.Add(0); Input.buttonsHeld.Remove(0); }
