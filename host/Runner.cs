@@ -18,6 +18,7 @@ public static class Runner
     BootScene.survey = survey;
     Engine.RegisterScene(0, BootScene.Load);
     Engine.RegisterScene(1, MenuScene.Load);
+    LevelScene.Register();
     Engine.SetExecutionOrder(typeof(dMain), typeof(Message));
     Engine.LoadScene(level > 0 ? level + 1 : 0);
     Frames(1);

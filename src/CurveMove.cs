@@ -6,6 +6,7 @@ public class CurveMove : MonoBehaviour {
 
   public AnimationCurve curve; //0 - убрана, 1 - на месте
   public Vector3 hideOffset;   //смещение убранной части
+  public bool shown;           //часть на месте с начала
 
   private Vector3 shownPos;
   private float time;
@@ -26,7 +27,8 @@ public class CurveMove : MonoBehaviour {
 
   void Awake() {
     shownPos = transform.localPosition;
-    time = 0;
+    dir = shown ? 1 : -1;
+    time = shown ? curve.keys[curve.length-1].time : 0;
     SetPos();
   }
 

@@ -35,5 +35,14 @@ public abstract class GameTest : IDisposable
     Runner.Wait(8);
   }
 
+  // A player, then the level's scene opened on its own (as with --level N).
+  protected static void InLevel(int level)
+  {
+    ToMenu();
+    NewPlayer("Ann");
+    Runner.Start(level: level);
+    Runner.Wait(1);
+  }
+
   protected static bool Shows(string text) { return Runner.Look().Any(l => l.Contains(text)); }
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
     static int building;
     static int nextSeq;
     static bool quitRequested;
+    static string lastError;
 
     // True once Application.Quit has been handled: the host stops its loop.
     public static bool Quitted { get; private set; }
@@ -226,7 +227,9 @@ namespace UnityEngine
       catch (TargetInvocationException e)
       {
         Errors++;
-        Debug.LogError(c.GetType().Name + "." + message + ": " + e.InnerException);
+        string error = c.GetType().Name + "." + message + ": " + e.InnerException;
+        if (error != lastError) Debug.LogError(error);
+        lastError = error;
       }
     }
 

@@ -35,11 +35,15 @@ namespace UnityEngine
 
     public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 
+    // As in Unity, the array is of the type asked for, so "as T[]" works.
     public static Object[] FindObjectsOfType(Type type)
     {
-      if (typeof(GameObject).IsAssignableFrom(type))
-        return Engine.LiveObjects().Where(g => g.activeInHierarchy).ToArray();
-      return Engine.LiveComponents().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
+      Object[] found = typeof(GameObject).IsAssignableFrom(type)
+        ? Engine.LiveObjects().Where(g => g.activeInHierarchy).ToArray()
+        : Engine.LiveComponents().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).ToArray();
+      var typed = (Object[])Array.CreateInstance(type, found.Length);
+      Array.Copy(found, typed, found.Length);
+      return typed;
     }
 
     public static T Instantiate<T>(T original) where T : Object
