@@ -52,6 +52,7 @@ static partial class LevelScene
     TownHall(t);
     Sites(t);
     Panel(t, top, bottom);
+    if (lvl == 1) FirstLevel(t, top, bottom);
   }
 
   // Every site added by the Level*.cs files; each adds its own nodes and objects.

@@ -19,6 +19,7 @@ public static class Runner
     Engine.RegisterScene(0, BootScene.Load);
     Engine.RegisterScene(1, MenuScene.Load);
     LevelScene.Register();
+    Engine.RegisterScene(58, CreditsScene.Load);
     Engine.SetExecutionOrder(typeof(dMain), typeof(Message));
     Engine.LoadScene(level > 0 ? level + 1 : 0);
     Frames(1);

@@ -52,8 +52,8 @@ public class Steer {
 	
 	public Steer(Transform transform) {
 		transf = transform;
-		beg = Vector2.zero;
-		end = Vector2.zero;
+		beg = transf.position;
+		end = transf.position;
 		cur = transf.position;
 		dir = Vector2.zero;
 		ks = 1f;

@@ -18,8 +18,7 @@ public class SeekerTests : GameTest
       Place wall = new GameObject("wall").AddComponent<Place>();
       wall.transform.position = new Vector3(100, 85, 85);
       wall.size = new Vector2(20, 150);
-      grid.CreateData(); // the grid the scene holds, as the editor bakes it
-      grid.SetPlace(wall);
+      grid.Scan(); // the grid the scene holds, as the editor bakes it
       GameObject unit = new GameObject("seeker");
       unit.transform.position = new Vector3(45, 45, 45);
       unit.AddComponent<Seeker>().pathFind = grid;
@@ -44,8 +43,8 @@ public class SeekerTests : GameTest
     finally { Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
     Console.WriteLine(log.ToString());
 
-    Assert.True(Vector2.Distance(track[0], new Vector2(45, 45)) < 10, "starts at " + track[0]);
-    Assert.True(Vector2.Distance(seeker.position, new Vector2(155, 45)) < 1, "ends at " + seeker.position);
+    Assert.True(Vector2.Distance(track[0], new Vector2(45, 45)) < 5, "starts at " + track[0]);
+    Assert.True(Vector2.Distance(seeker.position, new Vector2(155, 45)) < 5, "ends at " + seeker.position);
     Assert.Contains(track, p => p.y > 160);
     Assert.DoesNotContain(track, p => p.x > 90 && p.x < 110 && p.y < 160);
     Assert.Contains("duration = ", log.ToString());

@@ -25,6 +25,9 @@ namespace UnityEngine
     static int building;
     static int nextSeq;
     static bool quitRequested;
+    static List<MonoBehaviour> ordered;
+    static List<Component> tickers;
+    static readonly Action none = () => { };
     static string lastError;
 
     // True once Application.Quit has been handled: the host stops its loop.
@@ -37,7 +40,7 @@ namespace UnityEngine
     public static void RegisterScene(int index, Action build) { scenes[index] = build; }
 
     // Types whose Awake, Start and Update run before all others, in this order.
-    public static void SetExecutionOrder(params Type[] first) { firstTypes = first; }
+    public static void SetExecutionOrder(params Type[] first) { firstTypes = first; ordered = null; }
 
     // Marks a root object as a prefab: it stays out of every scene and only serves Instantiate.
     public static T Prefab<T>(T obj) where T : Object
@@ -63,6 +66,8 @@ namespace UnityEngine
       objects.Clear(); components.Clear(); pending.Clear(); toDestroy.Clear(); loads.Clear();
       scenes.Clear(); coroutines.Clear();
       firstTypes = new Type[0];
+      ordered = null;
+      tickers = null;
       building = 0;
       quitRequested = false;
       Quitted = false;
@@ -116,15 +121,16 @@ namespace UnityEngine
       Time.time += Time.deltaTime;
       Time.frameCount++;
 
-      List<MonoBehaviour> scripts = Ordered(components.OfType<MonoBehaviour>()).ToList();
+      List<MonoBehaviour> scripts = Scripts();
       foreach (MonoBehaviour s in scripts)
         if (Runs(s) && !s.started) { s.started = true; Send(s, "Start"); }
       foreach (MonoBehaviour s in scripts)
-        if (Runs(s) && s.started) Send(s, "Update");
+        if (Runs(s) && s.started) Call(s, s.update ?? (s.update = Message(s, "Update")), "Update");
 
       foreach (Coroutine co in coroutines.ToList()) co.Step();
       coroutines.RemoveAll(co => co.done);
-      foreach (Component c in components.ToList())
+      if (tickers == null) tickers = components.Where(c => TickMethod(c.GetType()).DeclaringType != typeof(Component)).ToList();
+      foreach (Component c in tickers.ToList())
         if (!c.destroyed && c.gameObject.InScene && c.gameObject.activeInHierarchy) c.Tick();
 
       foreach (Object o in toDestroy.ToList()) DestroyNow(o);
@@ -149,6 +155,17 @@ namespace UnityEngine
       return !s.destroyed && s.awoken && s.enabled && s.gameObject.InScene && s.gameObject.activeInHierarchy;
     }
 
+    // The scripts in execution order, kept until a component comes or goes.
+    static List<MonoBehaviour> Scripts()
+    {
+      return ordered ?? (ordered = Ordered(components.OfType<MonoBehaviour>()).ToList());
+    }
+
+    static MethodInfo TickMethod(Type t)
+    {
+      return t.GetMethod("Tick", BindingFlags.Instance | BindingFlags.NonPublic);
+    }
+
     static IEnumerable<T> Ordered<T>(IEnumerable<T> list) where T : Component
     {
       return list.OrderBy(c => Priority(c)).ThenBy(c => c.gameObject.seq);
@@ -164,6 +181,8 @@ namespace UnityEngine
     internal static void Added(Component c)
     {
       components.Add(c);
+      ordered = null;
+      tickers = null;
       pending.Add(c);
       if (building == 0) WakePending();
     }
@@ -198,11 +217,15 @@ namespace UnityEngine
         c.destroyed = true;
         c.gameObject.components.Remove(c);
         components.Remove(c);
+        ordered = null;
+        tickers = null;
         return;
       }
       foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
       if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
       foreach (Component c in go.components) { c.destroyed = true; components.Remove(c); }
+      ordered = null;
+      tickers = null;
       go.destroyed = true;
       objects.Remove(go);
     }
@@ -219,15 +242,23 @@ namespace UnityEngine
       return m;
     }
 
-    static void Send(Component c, string message)
+    static Action Message(Component c, string message)
     {
       MethodInfo m = FindMessage(c.GetType(), message);
-      if (m == null) return;
-      try { m.Invoke(c, null); }
-      catch (TargetInvocationException e)
+      return m == null ? none : (Action)m.CreateDelegate(typeof(Action), c);
+    }
+
+    static void Send(Component c, string message) { Call(c, Message(c, message), message); }
+
+    // An exception in a message is logged and counted, and the frame goes on.
+    static void Call(Component c, Action call, string message)
+    {
+      if (call == none) return;
+      try { call(); }
+      catch (Exception e)
       {
         Errors++;
-        string error = c.GetType().Name + "." + message + ": " + e.InnerException;
+        string error = c.GetType().Name + "." + message + ": " + e;
         if (error != lastError) Debug.LogError(error);
         lastError = error;
       }

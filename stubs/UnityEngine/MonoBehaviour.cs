@@ -7,6 +7,7 @@ namespace UnityEngine
   public class MonoBehaviour : Behaviour
   {
     internal bool started;
+    internal System.Action update;
 
     public Coroutine StartCoroutine(string methodName)
     {
