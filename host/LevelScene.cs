@@ -60,6 +60,10 @@ static partial class LevelScene
   {
     GatherSites(t);
     BuildingSites(t);
+    BridgeSites(t);
+    MachineSites(t);
+    MineSites(t);
+    WorkSites(t);
   }
 
   // A node of the path graph, joined to the nearest node already laid (or to the one named).
