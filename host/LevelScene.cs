@@ -10,6 +10,7 @@ using static Build;
 static partial class LevelScene
 {
   static dPath path;
+  static MainHouse townHall;
   static int level;
   static LevelInfo.seasonType season;
 
@@ -51,7 +52,11 @@ static partial class LevelScene
     Drops(t);
     TownHall(t);
     Sites(t);
-    Panel(t, top, bottom);
+    var events = Move("eventsPart", t, 0, 100);
+    events.shown = lvl != 1;
+    EventSites(t, events);
+    AmbientSites(t);
+    Panel(t, top, bottom, events);
     if (lvl == 1) FirstLevel(t, top, bottom);
   }
 
@@ -312,7 +317,7 @@ static partial class LevelScene
   {
     GameObject go = Obj("townHall", t, 512, 280);
     go.AddComponent<tk2dSprite>().scale = new Vector3(100, 80, 1);
-    var hall = go.AddComponent<MainHouse>();
+    var hall = townHall = go.AddComponent<MainHouse>();
     hall.WorkerCost = new[] { new dRes(dRes.ResType.Gold, 50) };
     hall.hireTime = 3;
     hall.selected = Selection(go.transform, 512, 330);
@@ -323,12 +328,13 @@ static partial class LevelScene
 
   // The panel: MiddleGI with its five buttons, texts, scroll, progress, workers and stars, and
   // the task list background; the top and bottom parts slide in and out.
-  static void Panel(Transform t, CurveMove top, CurveMove bottom)
+  static void Panel(Transform t, CurveMove top, CurveMove bottom, CurveMove events)
   {
     var gi = Add<MiddleGI>("gi", t);
     Transform b = bottom.transform;
     gi.topPart = top;
     gi.bottomPart = bottom;
+    gi.eventsPart = events;
     gi.Buttons = Many(5, i => PanelButton("btn" + i, b));
     gi.addWorker = Many(5, i => Sprite("worker" + i, b, 300 + 20 * i, 40, 16, 16));
     gi.addWorkerBg = Many(5, i => Sprite("workerSlot" + i, b, 300 + 20 * i, 40, 18, 18));
@@ -357,7 +363,7 @@ static partial class LevelScene
     Transform top2 = top.transform;
     gi.taskTitleTxt = Text("tasksTitle", top2, 800, 750, "", true);
     gi.levelNameTxt = Text("levelTitle", top2, 400, 760, "", true);
-    gi.eventTimerTxt = Text("eventTimer", top2, 512, 700);
+    gi.eventTimerTxt = Text("eventTimer", events.transform, 512, 700);
     gi.taskBg = Obj("taskBg", top2, 800, 700).transform;
     gi.menuBtn = Button("menuBtn", top2, 980, 700, 60, 30);
     gi.stars = Many(3, i => new EndLevelStar {

@@ -31,10 +31,13 @@ static partial class LevelScene
     tutor.arrows = Many(2, i => Arrow("arrow" + (i + 1), tutor.transform));
     tutor.items = new List<TutorItem> {
       Step(900, MT.t_cutScene1, MT.mouseClick, true),
-      Step(901, MT.tutorItemComplete, MT.hireWorker, false, new Vector2(512, 340)),
+      Step(901, MT.tutorItemComplete, MT.hireWorker, false, new Vector2(512, 340), new Vector2(735, 140)),
       Step(902, MT.tutorItemComplete, MT.sendWorkerToCutTree, false),
       Step(903, MT.tutorItemComplete, MT.repairHouseComplete, false, new Vector2(790, 700)) };
-    tutor.t_TreeNoWorker = new ti_HireWorker { msg = Say(904), arrow = tutor.arrows[1] };
+    tutor.t_TreeNoWorker = new ti_HireWorker {
+      active = true, mainHouse = townHall, msg = Say(904), arrow = tutor.arrows[1],
+      arrowInfo = new[] { new ArrowInfo { pos = new Vector2(512, 340) }, new ArrowInfo { pos = new Vector2(735, 140) } },
+      msgReceiveToStart = 1, showMsgTime = 5 };
     tutor.t_RepairHouse = new ti_RepairHouse { msg = Say(905), arrow = tutor.arrows[1] };
     tutor.t_BuildHouse = new ti_BuildHouse { msg = Say(906), arrow = tutor.arrows[1] };
     tutor.t_RepairBridge = new ti_RepairBridge { msg = Say(907), arrow = tutor.arrows[1] };

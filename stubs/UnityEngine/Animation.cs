@@ -8,11 +8,21 @@ namespace UnityEngine
 {
   public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
+  // A call by name, made on the animated object's scripts when the clip passes its time.
+  public class AnimationEvent
+  {
+    public float time;
+    public string functionName;
+  }
+
   public class AnimationClip : Object
   {
     public float length = 1f;
     public float frameRate = 30f;
     public WrapMode wrapMode;
+    internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+    public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 
     public AnimationClip() { }
     public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Once)
@@ -120,7 +130,10 @@ namespace UnityEngine
       if (!enabled || states == null) return;
       foreach (AnimationState s in states.Values.Where(s => s.playing).ToList())
       {
+        float from = s.time;
         s.time += Time.deltaTime * s.speed;
+        foreach (AnimationEvent e in s.clip.events)
+          if (e.time > from && e.time <= s.time) Engine.SendToObject(gameObject, e.functionName);
         if (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever) continue;
         if ((s.speed >= 0 && s.time >= s.length) || (s.speed < 0 && s.time <= 0)) Stop(s);
       }

@@ -250,6 +250,12 @@ namespace UnityEngine
 
     static void Send(Component c, string message) { Call(c, Message(c, message), message); }
 
+    // Unity's SendMessage: the method of that name on every script of the object.
+    internal static void SendToObject(GameObject go, string message)
+    {
+      foreach (MonoBehaviour s in go.components.OfType<MonoBehaviour>().ToList()) Send(s, message);
+    }
+
     // An exception in a message is logged and counted, and the frame goes on.
     static void Call(Component c, Action call, string message)
     {

@@ -1,0 +1,101 @@
+using UnityEngine;
+using Xunit;
+
+// The tutorial, the level events and the weather, from the start.
+public class LevelLifeTests : GameTest
+{
+  static void FirstLevel()
+  {
+    ToMenu();
+    NewPlayer("Ann");
+    Runner.Click("playBtn");
+    Runner.Wait(4);
+    Runner.Click("mapPlay");
+    Runner.Click("historySkip");
+    Runner.Wait(20);
+  }
+
+  static bool Arrow(int i) { return Runner.Find("arrow" + i + "Sprite").GetComponent<Renderer>().enabled; }
+
+  [Fact]
+  public void TutorialStepsOnTheRightActionsAndSkipsAfterAsking()
+  {
+    FirstLevel();
+    Assert.True(Shows("The flood broke our houses!"));
+    Runner.Click("townHall");
+    Assert.False(Shows("Town hall"));
+    Runner.Click("tutorText");
+    Runner.Wait(1);
+    Assert.True(Shows("Click the town hall and hire a worker."));
+    Assert.True(Arrow(1) && Arrow(2));
+    Assert.Equal(new Vector3(512, 340, 0), Runner.Find("arrow1").transform.position);
+    Runner.Click("tree1");
+    Assert.True(Shows("Click the town hall and hire a worker."));
+    Runner.Click("townHall");
+    Runner.Click("btn0");
+    Runner.Wait(1);
+    Assert.True(Shows("We need wood. Click a tree to cut it."));
+
+    Runner.Click("tutorSkip");
+    Assert.True(Shows("Skip the tutorial?"));
+    Assert.True(dMain.Instance.Pause);
+    Runner.Click("ynCancel");
+    Assert.False(dMain.Instance.Pause);
+    Assert.False(G.Tutor.skipped);
+    Runner.Click("tutorSkip");
+    Runner.Click("ynOk");
+    Runner.Wait(1);
+    Assert.True(G.Tutor.skipped);
+    Assert.False(Shows("We need wood."));
+    Assert.False(Arrow(1) || Arrow(2));
+    Assert.Equal(0, Engine.Errors);
+  }
+
+  [Fact]
+  public void RaidersBreakAnUndefendedHouseOnTimeAndTheBlizzardSparesADefendedOne()
+  {
+    InLevel(14);
+    var house = Runner.Find("house1").GetComponent<FreePlace>();
+    Runner.Click("townHall");
+    Runner.Click("btn0");
+    Runner.Wait(35);
+    Assert.False(house.Broken);
+    Runner.Wait(15);
+    Assert.True(house.Broken);
+
+    InLevel(22);
+    house = Runner.Find("house1").GetComponent<FreePlace>();
+    Runner.Click("house1");
+    Runner.Click("btn1");
+    Runner.Wait(50);
+    Assert.False(house.Broken);
+    Assert.Equal(1, TaskMan.Instance.info[(int)TaskMan.TaskType.house1def]);
+    Assert.Equal(0, Engine.Errors);
+  }
+
+  static bool Sounds(string clip)
+  {
+    foreach (AudioSource s in Effect.Instance.sources)
+      if (s.isPlaying && s.clip.name == clip) return true;
+    return false;
+  }
+
+  [Fact]
+  public void WeatherAndAmbientLifePlayTheirSounds()
+  {
+    InLevel(49);
+    Assert.True(Sounds("eForest"));
+    Runner.Wait(21);
+    Assert.True(Runner.Find("heavyRain").GetComponent<ParticleSystem>().isPlaying);
+    Assert.True(Sounds("rainHeavy"));
+    bool thunder = false;
+    for (int i = 0; i < 8 * 30 && !thunder; i++) { Runner.Frames(1); thunder = Sounds("thunder1") || Sounds("thunder2"); }
+    Assert.True(thunder);
+
+    InLevel(14);
+    Assert.True(Sounds("desertWind"));
+    Runner.Wait(11);
+    Assert.True(Runner.Find("tumbleweed1").GetComponent<Animation>().isPlaying || Runner.Find("tumbleweed2").GetComponent<Animation>().isPlaying);
+    Assert.Equal(0, Engine.Errors);
+  }
+}
