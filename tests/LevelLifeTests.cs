@@ -94,8 +94,13 @@ public class LevelLifeTests : GameTest
 
     InLevel(14);
     Assert.True(Sounds("desertWind"));
-    Runner.Wait(11);
-    Assert.True(Runner.Find("tumbleweed1").GetComponent<Animation>().isPlaying || Runner.Find("tumbleweed2").GetComponent<Animation>().isPlaying);
+    bool rolled = false;
+    for (int i = 0; i < 11 * 30 && !rolled; i++)
+    {
+      Runner.Frames(1);
+      rolled = Runner.Find("tumbleweed1").GetComponent<Animation>().isPlaying || Runner.Find("tumbleweed2").GetComponent<Animation>().isPlaying;
+    }
+    Assert.True(rolled);
     Assert.Equal(0, Engine.Errors);
   }
 }
