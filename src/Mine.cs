@@ -350,7 +350,7 @@ public class Mine : Base
 		if (acceptedWorkers > 0)
 		{
 			place.GoBackWorker(all, 1f);
-			if (acceptedWorkers == workersIn)
+			if (all || acceptedWorkers == workersIn)
 			{
 				workersIn--;
 				if (all) workersIn = 0;
