@@ -121,7 +121,7 @@ public class Bridge : Base
 
     protected override void MyUpdate()
     {
-        if (BridgeType == eBridgeType.Plant && objState == TE.GameObjState.normal) //Plant idle animation.
+        if (BridgeType == eBridgeType.Plant && objState == TE.GameObjState.broken) //Plant idle animation.
         {
             idleTimer -= dMain.dt;
             if (idleTimer < 0 && !anim.Playing)
@@ -249,14 +249,14 @@ public class Bridge : Base
     {
         if (BridgeType == eBridgeType.Gendalf)
         {
-            if (anim.IsPlaying("idle") && objState == TE.GameObjState.normal)
+            if (anim.IsPlaying("idle") && objState == TE.GameObjState.broken)
             {
                 anim.Play("bang");
             }
         }
         else if (BridgeType == eBridgeType.Plant)
         {
-            if (objState == TE.GameObjState.normal)
+            if (objState == TE.GameObjState.broken)
             {
                 if (!anim.Playing || anim.IsPlaying("tile"))
                 {
@@ -279,7 +279,7 @@ public class Bridge : Base
 
     protected override void MyMouseClickDown()
     {
-        if (objState == TE.GameObjState.normal || objState == TE.GameObjState.process)
+        if (objState == TE.GameObjState.broken || objState == TE.GameObjState.process)
         {
             if (!focus) //Select.
             {
@@ -383,7 +383,7 @@ public class Bridge : Base
 
     private void UpdateGameInterfaceInfo()
     {
-        if (focus && objState == TE.GameObjState.normal)
+        if (focus && objState == TE.GameObjState.broken)
         {
             G.GI.Buttons[0].Enable = GameRes.Instance.HaveResources(Repair);
         }
@@ -421,7 +421,7 @@ public class Bridge : Base
 
     private void SetGIHintText(int btn)
     {
-        if (objState == TE.GameObjState.normal)
+        if (objState == TE.GameObjState.broken)
         {
             if (btn == 0)
             {
@@ -447,7 +447,7 @@ public class Bridge : Base
     private void CallBackGI(int btn, MiddleGI.btnMouseAction_t mouseAction, Vector3 pos)
     {
         if (mouseAction == MiddleGI.btnMouseAction_t.enter && 
-            objState == TE.GameObjState.normal && btn == 0) //Show button action scroll.
+            objState == TE.GameObjState.broken && btn == 0) //Show button action scroll.
         {
             G.GI.scroll.ShowScroll(pos, Repair);
         }
@@ -472,7 +472,7 @@ public class Bridge : Base
                 progress.Hide();
             }
         }
-        else if (objState == TE.GameObjState.normal && clickdown && btn == 0)
+        else if (objState == TE.GameObjState.broken && clickdown && btn == 0)
         {
             place.NeedWorkers = Repair[0].count;
             var anim_t = TE.anim_t.build;

@@ -90,11 +90,12 @@ namespace UnityEngine
 
     public bool Play() { return defaultClip != null && Play(defaultClip.name); }
 
-    // As in Unity: the others stop; a state already playing goes on without rewinding.
+    // As in Unity: the others stop, queued ones too; a state already playing goes on without rewinding.
     public bool Play(string animation)
     {
       AnimationState s = this[animation];
       if (s == null) { Debug.Log("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
+      queue.Clear();
       foreach (AnimationState other in States.Values) if (other != s) Stop(other);
       s.playing = true;
       return true;
