@@ -123,7 +123,7 @@ public class WaterTower : Base {
                 CheckFreeWorkersForNeedWater();
             }
 
-            if (IsCheckForCompleteWatering()) {
+            if (!complete && IsCheckForCompleteWatering()) {
                 TaskMan.Instance.AddInfoTask(TaskMan.TaskType.reviveGrapes, 1);
                 complete = true;
                 while (workersIn > 0) CallBackGI(1, MiddleGI.btnMouseAction_t.clickDown, Vector3.zero);
