@@ -1,8 +1,8 @@
 /*
  * Runs a rock blockage that the player pays to clear. The action button sends as many workers as
  * neededRes[0].count, and once they have all arrived a timed charge fills the progress arc. When
- * the charge completes, the first worker runs home, the blockage turns broken and hidden, and an
- * explosion plays; the task and achievement counters are credited later. While workers are still
+ * the charge completes, the workers go home, the way opens, the blockage turns broken and hidden,
+ * and an explosion plays; the task and achievement counters are credited later. While workers are still
  * walking in, the same button cancels the job and refunds the cost. SetGIMode keeps the shared
  * middle panel and its callback in step and must run again whenever the state or focus changes.
  */
@@ -85,10 +85,8 @@ public class Blockage : Base {
 			
 			if (timer >= produceTime) {
 				waitForWorker = false;
-				// Only the worker in the first id slot is sent back here.
-				G.Work.SendWorker(G.Work.Workers[place.idList[0]], 0, TE.anim_t.none, TE.anim_t.run, null);
-				G.Work.Workers[place.idList[0]].State = DMove.WorkerState.toBase;
-				G.Work.Workers[place.idList[0]].gnome.PlayAnim(TE.anim_t.run);
+				place.LeaveWorker(true, false);
+				place.CleanObstacle();
 				
 				workersCome = 0;
 				objState = TE.GameObjState.broken;

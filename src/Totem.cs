@@ -89,7 +89,7 @@ public class Totem : Base
 			}
 		}
 		
-		if (focus && objState == TE.GameObjState.normal) {
+		if (focus && objState == TE.GameObjState.broken) {
 			G.GI.Buttons[0].Enable = GameRes.Instance.HaveResources (Repair);
 		}
 	}
@@ -100,7 +100,7 @@ public class Totem : Base
 	
 	protected override void MyMouseClickDown ()
 	{
-		if (objState == TE.GameObjState.normal || objState == TE.GameObjState.process)
+		if (objState == TE.GameObjState.broken || objState == TE.GameObjState.process)
 		{
 			if (!focus) {
 				selected.Show ();
@@ -168,7 +168,7 @@ public class Totem : Base
 	
 	private void SetGIHintText(int btn)
 	{
-		if (objState == TE.GameObjState.normal) {			
+		if (objState == TE.GameObjState.broken) {			
 			if (btn == 0) {
 				G.GI.SetHintText(btn);
 			}
@@ -179,7 +179,7 @@ public class Totem : Base
 	
 	private void CallBackGI(int btn, MiddleGI.btnMouseAction_t mouseAction, Vector3 pos)
 	{
-		if ((mouseAction == MiddleGI.btnMouseAction_t.enter) && objState == TE.GameObjState.normal && btn == 0) {
+		if ((mouseAction == MiddleGI.btnMouseAction_t.enter) && objState == TE.GameObjState.broken && btn == 0) {
 			G.GI.scroll.ShowScroll(pos, Repair);
 		}
 		SetGIHintText (btn);
@@ -198,7 +198,7 @@ public class Totem : Base
 				progress.Hide ();
 				sprite.spriteId = si[0];
 			}
-		} else if (objState == TE.GameObjState.normal && btn == 0 && isBtnMouseClickDown) {
+		} else if (objState == TE.GameObjState.broken && btn == 0 && isBtnMouseClickDown) {
 			place.NeedWorkers = Repair[0].count;
 			if (place.SendWorker(TE.anim_t.build, -1, null)) {
 					UnPauseGame();

@@ -49,6 +49,7 @@ public class TrainBuild : Base
 			
 			if (timer >= repairTime) {
 				waitForWorker = false;
+				place.LeaveWorker (true);
 				workersCome = 0;
 				objState = TE.GameObjState.normal;
 				animHand.Stop ();
@@ -66,7 +67,7 @@ public class TrainBuild : Base
 			}
 		}
 		
-		if (focus && objState == TE.GameObjState.normal) {
+		if (focus && objState == TE.GameObjState.broken) {
 			G.GI.Buttons[0].Enable = GameRes.Instance.HaveResources (Repair);
 		}
 	}
@@ -77,7 +78,7 @@ public class TrainBuild : Base
 
 	protected override void MyMouseClickDown ()
 	{
-		if (objState == TE.GameObjState.normal || objState == TE.GameObjState.process)
+		if (objState == TE.GameObjState.broken || objState == TE.GameObjState.process)
 		{
 			if (!focus) {
 				selected.Show ();
@@ -174,7 +175,7 @@ public class TrainBuild : Base
 	
 	private void SetGIHintText(int btn)
 	{
-		if (objState == TE.GameObjState.normal) {			
+		if (objState == TE.GameObjState.broken) {			
 			if (btn == 0) {
 				G.GI.SetHintText(btn);
 			}
@@ -185,7 +186,7 @@ public class TrainBuild : Base
 	
 	private void CallBackGI(int btn, MiddleGI.btnMouseAction_t mouseAction, Vector3 pos)
 	{
-		if ((mouseAction == MiddleGI.btnMouseAction_t.enter) && objState == TE.GameObjState.normal
+		if ((mouseAction == MiddleGI.btnMouseAction_t.enter) && objState == TE.GameObjState.broken
 		 && btn == 0) {
 			G.GI.scroll.ShowScroll(pos, Repair);
 		}
@@ -199,7 +200,7 @@ public class TrainBuild : Base
 			if (btn == 0 && isBtnMouseClickDown) {
 				CancelAction();
 			}
-		} else if (objState == TE.GameObjState.normal && isBtnMouseClickDown) {
+		} else if (objState == TE.GameObjState.broken && isBtnMouseClickDown) {
 			if (btn == 0) {
 				
 				place.NeedWorkers = Repair[0].count;
