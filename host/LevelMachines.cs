@@ -17,7 +17,7 @@ static partial class LevelScene
     {
       FreePlace island = BuildingPlace("islandPlace", t, 325, 360, Node(325, 335, trunk1), FPHelper.ePlace.place);
       island.GetComponent<tk2dSprite>().scale = new Vector3(45, 40, 1);
-      TotemSite(t, 275, 360, Node(275, 335, trunk1), island);
+      TotemSite(t, 275, 360, Node(275, 335, trunk1), t.gameObject.GetComponentsInChildren<FreePlace>());
     }
     TrainSite(t, 275, 420, Node(275, 395, trunk2));
     TrainAtStation(t, 325, 420);
