@@ -35,6 +35,18 @@ public abstract class GameTest : IDisposable
     Runner.Wait(8);
   }
 
+  // A new player plays level 1 from the map, past its story.
+  protected static void PlayFirstLevel()
+  {
+    ToMenu();
+    NewPlayer("Ann");
+    Runner.Click("playBtn");
+    Runner.Wait(4);
+    Runner.Click("mapPlay");
+    Runner.Click("historySkip");
+    Runner.Wait(2);
+  }
+
   // A player, then the level's scene opened on its own (as with --level N).
   protected static void InLevel(int level)
   {

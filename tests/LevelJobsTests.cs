@@ -6,17 +6,6 @@ using Xunit;
 // scene, the closing credits, hover feedback.
 public class LevelJobsTests : GameTest
 {
-  static void PlayFirstLevel()
-  {
-    ToMenu();
-    NewPlayer("Ann");
-    Runner.Click("playBtn");
-    Runner.Wait(4);
-    Runner.Click("mapPlay");
-    Runner.Click("historySkip");
-    Runner.Wait(2);
-  }
-
   // Hire a worker and gather 20 wood from two trees: level 1's tasks.
   static void MeetTasks()
   {

@@ -4,23 +4,13 @@ using Xunit;
 // The tutorial, the level events and the weather, from the start.
 public class LevelLifeTests : GameTest
 {
-  static void FirstLevel()
-  {
-    ToMenu();
-    NewPlayer("Ann");
-    Runner.Click("playBtn");
-    Runner.Wait(4);
-    Runner.Click("mapPlay");
-    Runner.Click("historySkip");
-    Runner.Wait(20);
-  }
-
   static bool Arrow(int i) { return Runner.Find("arrow" + i + "Sprite").GetComponent<Renderer>().enabled; }
 
   [Fact]
   public void TutorialStepsOnTheRightActionsAndSkipsAfterAsking()
   {
-    FirstLevel();
+    PlayFirstLevel();
+    Runner.Wait(18);
     Assert.True(Shows("The flood broke our houses!"));
     Runner.Click("townHall");
     Assert.False(Shows("Town hall"));
