@@ -539,11 +539,11 @@ public class MiddleGI : MonoBehaviour
         info[(int)TE.GameObjType.bank] = new objectInfo(117, Lang.GetText(209), Lang.GetText(259), SprModes.RepairDestroy, SprModes.OnlyDestroy);
         info[(int)TE.GameObjType.lab] = new objectInfo(120, Lang.GetText(210), Lang.GetText(260), SprModes.RepairDestroy, SprModes.Bonus12Destroy);
         info[(int)TE.GameObjType.fruitfarm] = new objectInfo(107, Lang.GetText(211), Lang.GetText(261), SprModes.Repair, SprModes.InviteLeave);
-        info[(int)TE.GameObjType.goldMine] = new objectInfo(113, Lang.GetText(212), Lang.GetText(262), SprModes.Repair, SprModes.InviteLeave);// завод камня
+        info[(int)TE.GameObjType.goldMine] = new objectInfo(113, Lang.GetText(212), Lang.GetText(262), SprModes.Repair, SprModes.InviteLeave);
         info[(int)TE.GameObjType.foresterHouse] = new objectInfo(121, Lang.GetText(222), Lang.GetText(272), SprModes.Repair, SprModes.InviteLeave);
-        info[(int)TE.GameObjType.bridge] = new objectInfo(111, Lang.GetText(213), Lang.GetText(263), SprModes.Repair, SprModes.none);// избушка пинируэра
-        info[(int)TE.GameObjType.rails] = new objectInfo(106, Lang.GetText(217), Lang.GetText(267), SprModes.Repair, SprModes.none);// избушка грохаллы для шахты
-        info[(int)TE.GameObjType.trainBuild] = new objectInfo(123, Lang.GetText(218), Lang.GetText(268), SprModes.Repair, SprModes.none);// музей грохаллы зимой
+        info[(int)TE.GameObjType.bridge] = new objectInfo(111, Lang.GetText(213), Lang.GetText(263), SprModes.Repair, SprModes.none);
+        info[(int)TE.GameObjType.rails] = new objectInfo(106, Lang.GetText(217), Lang.GetText(267), SprModes.Repair, SprModes.none);
+        info[(int)TE.GameObjType.trainBuild] = new objectInfo(123, Lang.GetText(218), Lang.GetText(268), SprModes.Repair, SprModes.none);
         info[(int)TE.GameObjType.gendalf] = new objectInfo(128, Lang.GetText(223), Lang.GetText(273), SprModes.Agreement, SprModes.none);
         info[(int)TE.GameObjType.plant] = new objectInfo(112, Lang.GetText(224), Lang.GetText(274), SprModes.Agreement, SprModes.none);
         info[(int)TE.GameObjType.yeti] = new objectInfo(115, Lang.GetText(230), Lang.GetText(280), SprModes.Agreement, SprModes.none);
@@ -563,7 +563,7 @@ public class MiddleGI : MonoBehaviour
         info[(int)TE.GameObjType.airship]= new objectInfo(125, Lang.GetText(232), Lang.GetText(282), SprModes.none, SprModes.InviteLeaveMany);
         info[(int)TE.GameObjType.rum] = new objectInfo(105, Lang.GetText(235), Lang.GetText(285), SprModes.none, SprModes.InviteLeaveMany);
 
-        info[(int)TE.GameObjType.stairs] = new objectInfo(104, Lang.GetText(216), Lang.GetText(266), SprModes.Repair, SprModes.none);// карьер
+        info[(int)TE.GameObjType.stairs] = new objectInfo(104, Lang.GetText(216), Lang.GetText(266), SprModes.Repair, SprModes.none);
 
         info[(int)TE.GameObjType.troll] = new objectInfo(118, Lang.GetText(221), Lang.GetText(271), SprModes.none, SprModes.Change);
 
@@ -573,7 +573,7 @@ public class MiddleGI : MonoBehaviour
         info[(int)TE.GameObjType.hydrant] = new objectInfo(142, Lang.GetText(239), Lang.GetText(289), SprModes.Hydrant, SprModes.none);
         info[(int)TE.GameObjType.tnt] = new objectInfo(169, Lang.GetText(240), Lang.GetText(290), SprModes.none, SprModes.MakeTNT);
         info[(int)TE.GameObjType.blockage] = new objectInfo(170, Lang.GetText(241), Lang.GetText(291), SprModes.none, SprModes.Explode);
-        info[(int)TE.GameObjType.waterTower] = new objectInfo(116, Lang.GetText(229), Lang.GetText(279), SprModes.Repair, SprModes.InviteLeaveMany);// лаба с деревом
+        info[(int)TE.GameObjType.waterTower] = new objectInfo(116, Lang.GetText(229), Lang.GetText(279), SprModes.Repair, SprModes.InviteLeaveMany);
     }
 
     private void InitMidMode()
