@@ -56,5 +56,19 @@ public abstract class GameTest : IDisposable
     Runner.Wait(1);
   }
 
+  protected static T Site<T>(string name) where T : Component { return Runner.Find(name).GetComponent<T>(); }
+
+  protected static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
+
+  // Clicks a site, then the panel's buttons named.
+  protected static void Do(string site, params string[] buttons)
+  {
+    Xunit.Assert.True(Runner.Click(site));
+    foreach (string b in buttons) Xunit.Assert.True(Runner.Click(b));
+  }
+
+  // The drops lying on the ground now.
+  protected static HashSet<DropProduct> Taken() { return new HashSet<DropProduct>(G.Drop.ProductList.Where(d => !d.canUse)); }
+
   protected static bool Shows(string text) { return Runner.Look().Any(l => l.Contains(text)); }
 }

@@ -8,8 +8,6 @@ public class LevelBridgeTests : GameTest
 {
   static Bridge Site(string name) { return Runner.Find(name).GetComponent<Bridge>(); }
 
-  static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
-
   static int Achieved(Achieve.Types type) { return Achieve.info[(int)type]; }
 
   // Runs frames until done (at most max seconds); seen tells whether see() held on some frame.

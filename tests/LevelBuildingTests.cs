@@ -9,10 +9,6 @@ public class LevelBuildingTests : GameTest
 {
   static FreePlace Place(string name) { return Runner.Find(name).GetComponent<FreePlace>(); }
 
-  static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
-
-  static HashSet<DropProduct> Taken() { return new HashSet<DropProduct>(G.Drop.ProductList.Where(d => !d.canUse)); }
-
   // Runs frames until done (at most max seconds); returns the drops made in the last frame.
   static List<DropProduct> Until(System.Func<bool> done, float max = 20)
   {
@@ -41,12 +37,6 @@ public class LevelBuildingTests : GameTest
       if (Taken().Except(before).Any(d => d.Type == dRes.ResType.Gold)) return t + Runner.Step;
     }
     return max;
-  }
-
-  static void Do(string place, params string[] buttons)
-  {
-    Assert.True(Runner.Click(place));
-    foreach (string b in buttons) Assert.True(Runner.Click(b));
   }
 
   [Fact]

@@ -7,12 +7,6 @@ using Xunit;
 // the troll, the lift; by clicks on the host's sites and the panel's buttons.
 public class LevelMachineTests : GameTest
 {
-  static T Site<T>(string name) where T : Component { return Runner.Find(name).GetComponent<T>(); }
-
-  static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
-
-  static HashSet<DropProduct> Taken() { return new HashSet<DropProduct>(G.Drop.ProductList.Where(d => !d.canUse)); }
-
   // Runs frames until done (at most max seconds); returns the drops made meanwhile.
   static List<DropProduct> Until(System.Func<bool> done, float max = 20)
   {
@@ -20,12 +14,6 @@ public class LevelMachineTests : GameTest
     for (float t = 0; t < max && !done(); t += Runner.Step) Runner.Frames(1);
     Assert.True(done());
     return Taken().Except(before).ToList();
-  }
-
-  static void Do(string site, params string[] buttons)
-  {
-    Assert.True(Runner.Click(site));
-    foreach (string b in buttons) Assert.True(Runner.Click(b));
   }
 
   // The drops that fell by a site (not the houses' rent).

@@ -7,10 +7,6 @@ using Xunit;
 // the panel's buttons.
 public class LevelMineTests : GameTest
 {
-  static T Site<T>(string name) where T : Component { return Runner.Find(name).GetComponent<T>(); }
-
-  static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
-
   // The achievement counters run on from level to level when a level is opened on its own:
   // those of this level are counted from its start.
   int[] achievedBefore;
@@ -22,12 +18,6 @@ public class LevelMineTests : GameTest
   }
 
   int Achieved(Achieve.Types type) { return Achieve.info[(int)type] - achievedBefore[(int)type]; }
-
-  static void Do(string site, params string[] buttons)
-  {
-    Assert.True(Runner.Click(site));
-    foreach (string b in buttons) Assert.True(Runner.Click(b));
-  }
 
   // Runs frames until done (at most max seconds); collects the drops made meanwhile near the
   // site named (the mines drop just below them).

@@ -6,10 +6,6 @@ using Xunit;
 // and its grapes; by clicks on the host's sites and the panel's buttons.
 public class LevelWorkTests : GameTest
 {
-  static int Info(TaskMan.TaskType type) { return TaskMan.Instance.info[(int)type]; }
-
-  static T Site<T>(string name) where T : Component { return Runner.Find(name).GetComponent<T>(); }
-
   static T Field<T>(object o, string name)
   {
     return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
