@@ -84,7 +84,6 @@ namespace UnityEngine
     }
 
     public bool isPlaying { get { return States.Values.Any(s => s.playing); } }
-    public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 
     public void AddClip(AnimationClip clip, string newName)
     {

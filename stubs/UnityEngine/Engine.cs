@@ -34,8 +34,6 @@ namespace UnityEngine
     public static bool Quitted { get; private set; }
     // Exceptions thrown by the game's messages: logged, counted, and the frame goes on, as in Unity.
     public static int Errors { get; private set; }
-    // The index of the last scene loaded.
-    public static int LoadedScene { get; private set; } = -1;
 
     public static void RegisterScene(int index, Action build) { scenes[index] = build; }
 
@@ -54,8 +52,8 @@ namespace UnityEngine
     public static void SetResolutions(params Resolution[] modes) { Screen.modes = modes; }
 
     public static void MouseTo(float x, float y) { Input.mouse = new Vector3(x, y, 0); }
-    public static void MouseDown() { Input.buttonsDown.Add(0); Input.buttonsHeld.Add(0); }
-    public static void MouseUp() { Input.buttonsUp.Add(0); Input.buttonsHeld.Remove(0); }
+    public static void MouseDown() { Input.buttonsDown.Add(0); }
+    public static void MouseUp() { Input.buttonsUp.Add(0); }
     public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
     public static void TypeText(string text) { Input.typed += text; }
 
@@ -72,14 +70,11 @@ namespace UnityEngine
       quitRequested = false;
       Quitted = false;
       Errors = 0;
-      LoadedScene = -1;
       Time.timeScale = 1;
-      Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = Time.time = 0;
-      Time.frameCount = 0;
+      Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
       Screen.SetResolution(1024, 768, false);
       Screen.modes = DefaultResolutions();
       Input.EndFrame();
-      Input.buttonsHeld.Clear();
       Input.mouse = Vector3.zero;
     }
 
@@ -97,7 +92,6 @@ namespace UnityEngine
       if (!additive)
         foreach (GameObject go in objects.Where(g => g.transform.parent == null && g.InScene && !g.keepOnLoad).ToList())
           DestroyNow(go);
-      LoadedScene = index;
       building++;
       try { build(); }
       finally { building--; }
@@ -118,8 +112,6 @@ namespace UnityEngine
       Time.unscaledDeltaTime = step;
       Time.realtimeSinceStartup += step;
       Time.deltaTime = step * Time.timeScale;
-      Time.time += Time.deltaTime;
-      Time.frameCount++;
 
       List<MonoBehaviour> scripts = Scripts();
       foreach (MonoBehaviour s in scripts)

@@ -7,7 +7,7 @@ namespace UnityEngine
   public static class Input
   {
     internal static Vector3 mouse;
-    internal static readonly HashSet<int> buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>(), buttonsHeld = new HashSet<int>();
+    internal static readonly HashSet<int> buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
     internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
     internal static string typed = "";
 
@@ -15,7 +15,6 @@ namespace UnityEngine
     public static string inputString { get { return typed; } }
     public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
     public static bool GetMouseButtonUp(int button) { return buttonsUp.Contains(button); }
-    public static bool GetMouseButton(int button) { return buttonsHeld.Contains(button); }
     public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
     internal static void EndFrame()

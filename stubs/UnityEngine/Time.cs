@@ -7,7 +7,5 @@ namespace UnityEngine
     public static float deltaTime { get; internal set; }
     public static float unscaledDeltaTime { get; internal set; }
     public static float realtimeSinceStartup { get; internal set; }
-    public static float time { get; internal set; }
-    public static int frameCount { get; internal set; }
   }
 }
