@@ -59,7 +59,7 @@ public class CutSceneEnd : MonoBehaviour {
 		alpha.UpdateVal(dt);
 		
 		timerToEnd -= dt;
-		if (timerToEnd < 0) dMain.Instance.GoToMap();
+		if (timerToEnd < 0 && timerToEnd + dt >= 0) dMain.Instance.GoToMap();
 		
 		if (timerToEnd < 3 && state == states.compete && !hidedBg) {
 			alpha.Change(0);

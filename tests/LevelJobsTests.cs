@@ -14,11 +14,17 @@ public class LevelJobsTests : GameTest
     Runner.Wait(4);
     Runner.Click("tree1");
     Runner.Wait(6);
-    Runner.Click("dropSprite");
+    PickWood();
     Runner.Click("tree2");
     Runner.Wait(8);
-    Runner.Click("dropSprite");
+    PickWood();
     Runner.Wait(1);
+  }
+
+  static void PickWood()
+  {
+    Vector3 p = Taken().First(d => d.Type == dRes.ResType.Wood).sprite.transform.position;
+    Runner.ClickAt(p.x, p.y);
   }
 
   [Fact]
@@ -81,10 +87,8 @@ public class LevelJobsTests : GameTest
     Runner.Click("mapPlay");
     Runner.Wait(2);
     Assert.Equal(56, LevelInfo.Instance.level);
-    GameRes.Instance.AddWood(20);
-    Runner.Click("townHall");
-    Runner.Click("btn0");
-    Runner.Wait(6);
+    MeetTasks();
+    Runner.Wait(5);
     Runner.Click("endOkBtn");
     Runner.Wait(3);
     Assert.True(Shows("The journey is over, Ann."), string.Join("\n", Runner.Look()));
@@ -96,6 +100,8 @@ public class LevelJobsTests : GameTest
     Runner.Wait(38);
     Assert.Equal(dMain.gameState.mainMenu, dMain.Instance.state);
     Assert.Null(GameObject.Find("credits"));
+    Assert.True(Shows("All stars:"));
+    Assert.False(G.Fade.sprite.renderer.enabled);
     Assert.Equal(0, Engine.Errors);
   }
 
