@@ -409,7 +409,7 @@ public class WaterTower : Base {
             }
         }
 
-        SetGIHintText(btn);
+        if (focus) SetGIHintText(btn);
 
         bool isClickDown = mouseAction == MiddleGI.btnMouseAction_t.clickDown;
 

@@ -173,6 +173,7 @@ public class LevelWorkTests : GameTest
       Until(() => grapes.Any(g => g.btn.Visible), 6);
       Grape grape = grapes.First(g => g.btn.Visible);
       int state = grape.state;
+      if (i == 5) Runner.Click("townHall");
       Assert.True(Runner.Click(grape.name + "/grapeBtn"));
       Assert.False(grape.btn.Visible);
       Until(() => grape.state == state + 1, 10);
