@@ -1,7 +1,7 @@
 /*
  * Runs a rock blockage that the player pays to clear. The action button sends as many workers as
  * neededRes[0].count, and once they have all arrived a timed charge fills the progress arc. When
- * the charge completes, the workers go home, the way opens, the blockage turns broken and hidden,
+ * the charge completes, the workers run home, the way opens, the blockage turns broken and hidden,
  * and an explosion plays; the task and achievement counters are credited later. While workers are still
  * walking in, the same button cancels the job and refunds the cost. SetGIMode keeps the shared
  * middle panel and its callback in step and must run again whenever the state or focus changes.
@@ -85,7 +85,14 @@ public class Blockage : Base {
 			
 			if (timer >= produceTime) {
 				waitForWorker = false;
-				place.LeaveWorker(true, false);
+				for (int i = 0; i < place.idList.Length; i++) {
+					if (place.idList[i] == -1) continue;
+					G.Work.SendWorker(G.Work.Workers[place.idList[i]], 0, TE.anim_t.none, TE.anim_t.run, null);
+					G.Work.Workers[place.idList[i]].State = DMove.WorkerState.toBase;
+					G.Work.Workers[place.idList[i]].gnome.PlayAnim(TE.anim_t.run);
+					place.idList[i] = -1;
+				}
+				G.Work.UpdateWorkersInfo();
 				place.CleanObstacle();
 				
 				workersCome = 0;

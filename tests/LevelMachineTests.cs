@@ -108,6 +108,10 @@ public class LevelMachineTests : GameTest
     Assert.Equal(0, GameRes.Instance.SpecRes1);
     Until(() => blockage.ObjState == TE.GameObjState.broken);
     Assert.False(blockage.renderer.enabled);
+    DMove w = G.Work.Workers.Single(x => x.State == DMove.WorkerState.toBase);
+    Vector2 at = w.transform.position;
+    Runner.Frames(1);
+    Assert.Equal(w.runSpeed * Runner.Step, ((Vector2)w.transform.position - at).magnitude, 1);
     Until(WorkerHome);
     Until(() => Info(TaskMan.TaskType.clearBlockage) == 1, 8);
     Assert.Equal(TE.ObstacleTypes.none, beyond.obstacleOnTheWay);
