@@ -67,15 +67,15 @@ public class dProfile : MonoBehaviour {
   void CheckAndCreateFilePath() {
     filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
     if (dMain.Instance.survey) {
-      filePath += "\\Brightwell Studio\\FableOfDwarfs_Survey";
+      filePath = Path.Combine(filePath, "Brightwell Studio", "FableOfDwarfs_Survey");
     } else {
-      filePath += "\\Brightwell Studio\\FableOfDwarfs";
+      filePath = Path.Combine(filePath, "Brightwell Studio", "FableOfDwarfs");
     }
     DirectoryInfo dInfo = new DirectoryInfo(filePath);
     if (!dInfo.Exists) {
       dInfo.Create();
     }
-    filePath += "\\Profiles.xml";
+    filePath = Path.Combine(filePath, "Profiles.xml");
     if (!File.Exists(filePath)) {
       FileStream stream = File.Create(filePath);
       stream.Close();

@@ -14,7 +14,7 @@ public abstract class GameTest : IDisposable
 
   public void Dispose() { Directory.Delete(home, true); }
 
-  protected string ProfileFile { get { return Directory.GetFiles(home, "*Profiles.xml").Single(); } }
+  protected string ProfileFile { get { return Directory.GetFiles(Path.Combine(home, "config"), "Profiles.xml", SearchOption.AllDirectories).Single(); } }
 
   // From the start to the first screen of the menu (the name entry on a first run).
   protected static void ToMenu(bool survey = false)
