@@ -66,5 +66,6 @@ public class Effect : MonoBehaviour {
   void Awake() {
     Instance = this;
     srcVolume = new float[sources.Length];
+    Volume = dProfile.defEffectVolume;
   }
 }

@@ -31,5 +31,6 @@ public class Music : MonoBehaviour {
 
   void Awake() {
     Instance = this;
+    Volume = dProfile.defMusicVolume;
   }
 }

@@ -79,6 +79,8 @@ public class MenuTests : GameTest
   {
     ToMainMenu();
     Runner.Click("optionsBtn");
+    Assert.Equal(dProfile.defMusicVolume, GameObject.Find("music").GetComponent<AudioSource>().volume);
+    Assert.Equal(dProfile.defEffectVolume, Effect.Instance.sources[0].volume);
     Runner.ClickAt(620, 500);
     Runner.ClickAt(480, 450);
     Runner.Click("muteCheck");
