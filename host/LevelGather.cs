@@ -92,7 +92,6 @@ static partial class LevelScene
       tree.GetComponent<tk2dSprite>().spriteId = sprites[i];
       var shake = tree.AddComponent<Animation>();
       shake.clip = Clip("Tree_Elka_1_srub", 0.3f);
-      shake.playAutomatically = false;
       trees[i] = tree.AddComponent<TreeForCut>();
       trees[i].AddWood = 10;
       if (winter)

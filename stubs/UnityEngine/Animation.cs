@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-  public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+  public enum WrapMode { Once = 1, Loop = 2 }
 
   // A call by name, made on the animated object's scripts when the clip passes its time.
   public class AnimationEvent
@@ -24,7 +24,6 @@ namespace UnityEngine
 
     public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 
-    public AnimationClip() { }
     public AnimationClip(string name, float length, WrapMode wrapMode = WrapMode.Once)
     {
       this.name = name;
@@ -43,15 +42,12 @@ namespace UnityEngine
     public WrapMode wrapMode { get; set; }
     public float length { get { return clip.length; } }
     public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
-    public bool enabled { get { return playing; } set { playing = value; } }
   }
 
   public class Animation : Behaviour
   {
     [SerializeField] AnimationClip defaultClip;
     [SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
-    public bool playAutomatically = true;
-    public WrapMode wrapMode;
 
     Dictionary<string, AnimationState> states;
     readonly List<string> queue = new List<string>();
@@ -73,7 +69,7 @@ namespace UnityEngine
 
     AnimationState AddState(AnimationClip c, string stateName)
     {
-      var s = new AnimationState { name = stateName, clip = c, wrapMode = c.wrapMode != WrapMode.Default ? c.wrapMode : wrapMode };
+      var s = new AnimationState { name = stateName, clip = c, wrapMode = c.wrapMode };
       States[stateName] = s;
       return s;
     }
@@ -134,7 +130,7 @@ namespace UnityEngine
         s.time += Time.deltaTime * s.speed;
         foreach (AnimationEvent e in s.clip.events)
           if (e.time > from && e.time <= s.time) Engine.SendToObject(gameObject, e.functionName);
-        if (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever) continue;
+        if (s.wrapMode == WrapMode.Loop) continue;
         if ((s.speed >= 0 && s.time >= s.length) || (s.speed < 0 && s.time <= 0)) Stop(s);
       }
       if (!isPlaying && queue.Count > 0)

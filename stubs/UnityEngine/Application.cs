@@ -8,8 +8,6 @@ namespace UnityEngine
   {
     public static string dataPath { get { return AppContext.BaseDirectory + "Data"; } }
 
-    public static void LoadLevel(int index) { Engine.QueueLoad(index, false); }
-    public static void LoadLevelAdditive(int index) { Engine.QueueLoad(index, true); }
     public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.QueueLoad(index, true); }
 
     public static void Quit() { Engine.RequestQuit(); }

@@ -7,7 +7,6 @@ namespace UnityEngine
   {
     public float length = 1f;
 
-    public AudioClip() { }
     public AudioClip(string name, float length) { this.name = name; this.length = length; }
   }
 

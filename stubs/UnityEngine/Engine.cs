@@ -48,7 +48,7 @@ namespace UnityEngine
       return obj;
     }
 
-    // The screen modes this machine offers (Screen.resolutions), smallest first.
+    // The screen modes offered (Screen.resolutions), smallest first: only a test sets others.
     public static void SetResolutions(params Resolution[] modes) { Screen.modes = modes; }
 
     public static void MouseTo(float x, float y) { Input.mouse = new Vector3(x, y, 0); }

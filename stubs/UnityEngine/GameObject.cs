@@ -19,7 +19,6 @@ namespace UnityEngine
 
     public int layer;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name)
     {
       this.name = name;

@@ -28,15 +28,5 @@ namespace UnityEngine
                 m10 * v.x + m11 * v.y + m12 * v.z,
                 m20 * v.x + m21 * v.y + m22 * v.z);
         }
-
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector3 r = new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z + m03,
-                m10 * v.x + m11 * v.y + m12 * v.z + m13,
-                m20 * v.x + m21 * v.y + m22 * v.z + m23);
-            float w = 1f / (m30 * v.x + m31 * v.y + m32 * v.z + m33);
-            return r * w;
-        }
     }
 }

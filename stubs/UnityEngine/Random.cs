@@ -1,14 +1,9 @@
-// Stand-in for Unity's Random: random numbers from one shared, seedable System.Random.
+// Stand-in for Unity's Random: random numbers from one shared System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
 
         // Both ends inclusive.
         public static float Range(float min, float max)

@@ -15,10 +15,5 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
         }
-
-        public float x { get { return m_X; } set { m_X = value; } }
-        public float y { get { return m_Y; } set { m_Y = value; } }
-        public float width { get { return m_Width; } set { m_Width = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
     }
 }

@@ -48,7 +48,6 @@ namespace UnityEngine
   public class Texture : Object
   {
     [SerializeField] int w, h;
-    public Texture() { }
     public Texture(int width, int height) { w = width; h = height; }
     public int width { get { return w; } }
     public int height { get { return h; } }

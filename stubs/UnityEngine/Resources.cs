@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
     readonly byte[] data;
     public TextAsset(byte[] data) { this.data = data; }
     public byte[] bytes { get { return data; } }
-    public string text { get { return Encoding.UTF8.GetString(data); } }
   }
 
   public class ScriptableObject : Object

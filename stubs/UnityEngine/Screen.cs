@@ -1,5 +1,5 @@
 // Stand-in for Unity's Screen: a window of 1024x768 by default; SetResolution changes its size and
-// mode at once. The list of resolutions is the host machine's, as the host sets it.
+// mode at once. The list of resolutions is Engine's default four; only a test sets others.
 namespace UnityEngine
 {
   public static class Screen

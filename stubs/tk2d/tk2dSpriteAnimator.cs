@@ -10,8 +10,6 @@ public class tk2dSpriteAnimationFrame
 {
   public int spriteId;
   public bool triggerEvent;
-  public string eventInfo = "";
-  public int eventInt;
 }
 
 [Serializable]
@@ -27,7 +25,6 @@ public class tk2dSpriteAnimationClip
 public class tk2dSpriteAnimator : MonoBehaviour
 {
   public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
-  public int defaultClipId;
 
   public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
   public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
@@ -45,7 +42,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
   public void Play()
   {
-    if (current == null && clips.Length > 0) current = clips[defaultClipId];
+    if (current == null && clips.Length > 0) current = clips[0];
     Play(current);
   }
 
