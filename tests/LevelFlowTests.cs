@@ -107,9 +107,9 @@ public class LevelFlowTests : GameTest
   public void LevelOpenedOnItsOwnMakesTheBootObjects()
   {
     InLevel(3);
-    Assert.NotNull(dMain.Instance);
+    Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(dMain)));
     Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(GameMenu)));
-    Assert.NotNull(G.YNMess);
+    Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(YNMessage)));
     Assert.Equal(dMain.gameState.gameProcess, dMain.Instance.state);
     Hire();
     Runner.Wait(4);

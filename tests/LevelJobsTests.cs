@@ -124,7 +124,7 @@ public class LevelJobsTests : GameTest
   {
     InLevel(2);
     Assert.True(Shows("Gather 20 wood"));
-    Assert.True(Shows("Have 2 workers (1 left)") || Shows("Have 2 workers"));
+    Assert.True(Shows("Have 2 workers (1 left)"));
     task wood = TaskMan.Instance.taskList[0];
     Assert.False(wood.checkSpr.renderer.enabled);
     GameRes.Instance.AddWood(20);

@@ -41,6 +41,8 @@ public class MenuTests : GameTest
     Assert.Contains("<userName>Ann</userName>", File.ReadAllText(ProfileFile));
     Assert.True(Shows("Hello, Ann!"));
 
+    G.curProfile = null;
+    G.Profile = null;
     Runner.Start();
     Assert.Equal("Ann", G.curProfile.userName);
     Assert.False(G.Profile.noProfile);
@@ -212,7 +214,8 @@ public class MenuTests : GameTest
     Assert.True(Shows("The river rose"));
     Runner.Click("historySkip");
     Assert.False(Shows("The river rose"));
-    Assert.Equal(1, G.Fade.up);
+    Runner.Wait(2);
+    Assert.Equal(1, Site<LevelInfo>("levelInfo").level);
   }
 
   [Fact]
@@ -226,7 +229,12 @@ public class MenuTests : GameTest
     G.curProfile.CurProgress.CountStars();
     OpenMap();
     Assert.Equal(11, Map.curLevel);
-    dMain.Instance.mainMenu.Enter(true);
+    Runner.Click("mapPlay");
+    Runner.Wait(2);
+    Runner.Key(KeyCode.Escape);
+    Runner.Click("mapBtn");
+    Runner.Click("ynOk");
+    Runner.Wait(2);
     Assert.True(Shows("Thank you for playing!"));
     var output = new StringWriter();
     Console.SetOut(output);
