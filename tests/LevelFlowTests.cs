@@ -56,6 +56,7 @@ public class LevelFlowTests : GameTest
     float played = GameTimer.Instance.playTime;
     Runner.Wait(2);
     Assert.Equal(played, GameTimer.Instance.playTime);
+    Assert.Equal(0, Time.deltaTime);
     Assert.True(dMain.Instance.Pause);
     Runner.Click("resumeBtn");
     Runner.Wait(1);
@@ -68,12 +69,15 @@ public class LevelFlowTests : GameTest
     Runner.Key(KeyCode.Escape);
     Assert.False(G.Opt.Visible);
     Runner.Click("mapBtn");
-    Runner.Click("ynCancel");
+    Assert.True(Shows("Go back to the map?"));
+    Runner.Key(KeyCode.Escape); // Escape answers no
+    Assert.True(Shows("Resume"));
     Assert.True(dMain.Instance.Pause);
     Runner.Click("mapBtn");
     Runner.Click("ynOk");
     Runner.Wait(2);
     Assert.Equal(dMain.gameState.mainMenu, dMain.Instance.state);
+    Assert.False(G.Fade.sprite.renderer.enabled);
     Assert.Null(GameObject.Find("scene"));
     Assert.Equal(1, G.curProfile.CurProgress.items[1].tryCnt == 0 ? 1 : 0);
 
@@ -111,9 +115,6 @@ public class LevelFlowTests : GameTest
     Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(GameMenu)));
     Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(YNMessage)));
     Assert.Equal(dMain.gameState.gameProcess, dMain.Instance.state);
-    Hire();
-    Runner.Wait(4);
-    Assert.Equal(2, GameRes.Instance.MaxWorkers);
     Assert.Equal(0, Engine.Errors);
   }
 

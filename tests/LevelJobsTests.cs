@@ -2,8 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The jobs that join a level's parts: the path graph, the tasks, the end of a level, the cut
-// scene, the closing credits, hover feedback.
+// The jobs that join a level's parts: the path graph, the tasks, the end of a level, the closing
+// credits, hover feedback.
 public class LevelJobsTests : GameTest
 {
   // Hire a worker and gather 20 wood from two trees: level 1's tasks.
@@ -19,26 +19,6 @@ public class LevelJobsTests : GameTest
     Runner.Wait(8);
     Runner.Click("dropSprite");
     Runner.Wait(1);
-  }
-
-  [Fact]
-  public void CutSceneBreaksTheHouseThenCallsTheTutorial()
-  {
-    PlayFirstLevel();
-    FreePlace house = Runner.Find("house1").GetComponent<FreePlace>();
-    Runner.Click("townHall");
-    Assert.False(Shows("Town hall"));
-    Runner.Wait(7);
-    Assert.False(house.Broken);
-    Runner.Wait(7);
-    Assert.True(house.Broken);
-    Assert.False(Shows("The flood broke our houses!"));
-    Runner.Wait(3);
-    Assert.True(Shows("The flood broke our houses!"));
-    Runner.Click("tutorText");
-    Runner.Wait(1);
-    Assert.True(Shows("Click the town hall and hire a worker."));
-    Assert.Equal(1, G.GI.topPart.Up * G.GI.bottomPart.Up);
   }
 
   [Fact]

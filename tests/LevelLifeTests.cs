@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The tutorial, the level events and the weather, from the start.
+// Level 1's cut scene and tutorial, the level events and the weather, from the start.
 public class LevelLifeTests : GameTest
 {
   static bool Arrow(int i) { return Runner.Find("arrow" + i + "Sprite").GetComponent<Renderer>().enabled; }
@@ -10,13 +10,23 @@ public class LevelLifeTests : GameTest
   public void TutorialStepsOnTheRightActionsAndSkipsAfterAsking()
   {
     PlayFirstLevel();
-    Runner.Wait(18);
+    FreePlace house = Runner.Find("house1").GetComponent<FreePlace>();
+    Runner.Click("townHall");
+    Assert.False(Shows("Town hall"));
+    Runner.Wait(7);
+    Assert.False(house.Broken);
+    Runner.Wait(7);
+    Assert.True(house.Broken);
+    Assert.False(Shows("The flood broke our houses!"));
+    Runner.Wait(3);
     Assert.True(Shows("The flood broke our houses!"));
     Runner.Click("townHall");
     Assert.False(Shows("Town hall"));
     Runner.Click("tutorText");
     Runner.Wait(1);
     Assert.True(Shows("Click the town hall and hire a worker."));
+    Assert.Equal(1, G.GI.topPart.Up);
+    Assert.Equal(1, G.GI.bottomPart.Up);
     Assert.True(Arrow(1) && Arrow(2));
     Assert.Equal(new Vector3(512, 340, 0), Runner.Find("arrow1").transform.position);
     Runner.Click("tree1");

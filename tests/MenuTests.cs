@@ -74,6 +74,8 @@ public class MenuTests : GameTest
     Runner.Click("ynOk");
     Assert.Equal("Bob", G.Profile.profile.items.Single().userName);
     Assert.DoesNotContain("Ann", File.ReadAllText(ProfileFile));
+    Runner.Click("deletePlayer1"); // hidden with one player left
+    Assert.False(Shows("Delete this player?"));
   }
 
   [Fact]
@@ -152,6 +154,15 @@ public class MenuTests : GameTest
     ToMainMenu();
     Runner.Click("exitBtn");
     Assert.True(Shows("Quit the game?"));
+    Vector3 ok = Runner.Find("ynOk").transform.position;
+    Engine.MouseTo(ok.x * 1.40625f + 240, ok.y * 1.40625f); // pressed on OK, released off it
+    Runner.Frames(1);
+    Engine.MouseDown();
+    Runner.Frames(1);
+    Engine.MouseTo(0, 0);
+    Engine.MouseUp();
+    Runner.Frames(1);
+    Assert.False(Engine.Quitted);
     Runner.Click("ynCancel");
     Assert.False(Engine.Quitted);
     Runner.Click("exitBtn");
