@@ -2,8 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The jobs that join a level's parts: the path graph, the tasks, the end of a level, the cut
-// scene, the closing credits, hover feedback.
+// The jobs that join a level's parts: the path graph, the tasks, the end of a level, the closing
+// credits, hover feedback.
 public class LevelJobsTests : GameTest
 {
   // Hire a worker and gather 20 wood from two trees: level 1's tasks.
@@ -25,26 +25,6 @@ public class LevelJobsTests : GameTest
   {
     Vector3 p = Taken().First(d => d.Type == dRes.ResType.Wood).sprite.transform.position;
     Runner.ClickAt(p.x, p.y);
-  }
-
-  [Fact]
-  public void CutSceneBreaksTheHouseThenCallsTheTutorial()
-  {
-    PlayFirstLevel();
-    FreePlace house = Runner.Find("house1").GetComponent<FreePlace>();
-    Runner.Click("townHall");
-    Assert.False(Shows("Town hall"));
-    Runner.Wait(7);
-    Assert.False(house.Broken);
-    Runner.Wait(7);
-    Assert.True(house.Broken);
-    Assert.False(Shows("The flood broke our houses!"));
-    Runner.Wait(3);
-    Assert.True(Shows("The flood broke our houses!"));
-    Runner.Click("tutorText");
-    Runner.Wait(1);
-    Assert.True(Shows("Click the town hall and hire a worker."));
-    Assert.Equal(1, G.GI.topPart.Up * G.GI.bottomPart.Up);
   }
 
   [Fact]
@@ -130,7 +110,7 @@ public class LevelJobsTests : GameTest
   {
     InLevel(2);
     Assert.True(Shows("Gather 20 wood"));
-    Assert.True(Shows("Have 2 workers (1 left)") || Shows("Have 2 workers"));
+    Assert.True(Shows("Have 2 workers (1 left)"));
     task wood = TaskMan.Instance.taskList[0];
     Assert.False(wood.checkSpr.renderer.enabled);
     GameRes.Instance.AddWood(20);

@@ -41,6 +41,8 @@ public class MenuTests : GameTest
     Assert.Contains("<userName>Ann</userName>", File.ReadAllText(ProfileFile));
     Assert.True(Shows("Hello, Ann!"));
 
+    G.curProfile = null;
+    G.Profile = null;
     Runner.Start();
     Assert.Equal("Ann", G.curProfile.userName);
     Assert.False(G.Profile.noProfile);
@@ -72,6 +74,8 @@ public class MenuTests : GameTest
     Runner.Click("ynOk");
     Assert.Equal("Bob", G.Profile.profile.items.Single().userName);
     Assert.DoesNotContain("Ann", File.ReadAllText(ProfileFile));
+    Runner.Click("deletePlayer1"); // hidden with one player left
+    Assert.False(Shows("Delete this player?"));
   }
 
   [Fact]
@@ -152,6 +156,15 @@ public class MenuTests : GameTest
     ToMainMenu();
     Runner.Click("exitBtn");
     Assert.True(Shows("Quit the game?"));
+    Vector3 ok = Runner.Find("ynOk").transform.position;
+    Engine.MouseTo(ok.x * 1.40625f + 240, ok.y * 1.40625f); // pressed on OK, released off it
+    Runner.Frames(1);
+    Engine.MouseDown();
+    Runner.Frames(1);
+    Engine.MouseTo(0, 0);
+    Engine.MouseUp();
+    Runner.Frames(1);
+    Assert.False(Engine.Quitted);
     Runner.Click("ynCancel");
     Assert.False(Engine.Quitted);
     Runner.Click("exitBtn");
@@ -214,7 +227,8 @@ public class MenuTests : GameTest
     Assert.True(Shows("The river rose"));
     Runner.Click("historySkip");
     Assert.False(Shows("The river rose"));
-    Assert.Equal(1, G.Fade.up);
+    Runner.Wait(2);
+    Assert.Equal(1, Site<LevelInfo>("levelInfo").level);
   }
 
   [Fact]
@@ -228,7 +242,12 @@ public class MenuTests : GameTest
     G.curProfile.CurProgress.CountStars();
     OpenMap();
     Assert.Equal(11, Map.curLevel);
-    dMain.Instance.mainMenu.Enter(true);
+    Runner.Click("mapPlay");
+    Runner.Wait(2);
+    Runner.Key(KeyCode.Escape);
+    Runner.Click("mapBtn");
+    Runner.Click("ynOk");
+    Runner.Wait(2);
     Assert.True(Shows("Thank you for playing!"));
     var output = new StringWriter();
     Console.SetOut(output);
