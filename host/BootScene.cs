@@ -14,7 +14,7 @@ static class BootScene
   {
     dSplash splash = Add<dSplash>("splash", null, 512, 384);
     splash.rendSplash = Rend("splashImage", splash.transform, 512, 384);
-    Main(splash);
+    MainObject(splash);
     Effects();
     MusicPlayer();
     Message();
@@ -25,7 +25,7 @@ static class BootScene
     fps.txt = Text("fpsText", fps.transform, 980, 750, "", true);
   }
 
-  public static GameObject Main(dSplash splash)
+  public static GameObject MainObject(dSplash splash)
   {
     GameObject go = Obj("main");
     go.AddComponent<tk2dCamera>();

@@ -29,7 +29,7 @@ static partial class LevelScene
     season = LevelList.GetSeasonByLevel(lvl - 1);
     Transform t = Obj("scene").transform;
     var check = Add<CheckNeededObjects>("checkNeeded", t);
-    check.main = Engine.Prefab(BootScene.Main(null));
+    check.main = Engine.Prefab(BootScene.MainObject(null));
     check.effect = Engine.Prefab(BootScene.Effects());
     check.endLevel = Engine.Prefab(BootScene.EndScreen());
     check.gameMenu = Engine.Prefab(BootScene.PauseMenu());
