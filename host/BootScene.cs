@@ -13,7 +13,7 @@ static class BootScene
   public static void Load()
   {
     dSplash splash = Add<dSplash>("splash", null, 512, 384);
-    splash.rendSplash = Rend("splashImage", splash.transform, 512, 384);
+    splash.rendSplash = Rend("splashImage", splash.transform, 512, 384, true);
     MainObject(splash);
     Effects();
     MusicPlayer();

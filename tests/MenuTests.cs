@@ -23,7 +23,8 @@ public class MenuTests : GameTest
     Runner.Start();
     Assert.Equal(dMain.gameState.splash, dMain.Instance.state);
     Runner.Wait(1);
-    Assert.True(GameObject.Find("splashImage").GetComponent<Renderer>().material.mainTexture != null);
+    Renderer splash = GameObject.Find("splashImage").GetComponent<Renderer>();
+    Assert.True(splash.enabled && splash.material.mainTexture != null);
     Runner.Wait(8);
     Assert.Equal(dMain.gameState.mainMenu, dMain.Instance.state);
     Assert.NotNull(GameObject.Find("menu"));
