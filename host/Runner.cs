@@ -11,8 +11,9 @@ public static class Runner
 {
   public const float Step = 1f / 30;
 
-  // A new world: scene 0 (or, with level > 0, that level's scene alone, as when Unity opens it).
-  public static void Start(bool survey = false, int level = 0)
+  // A new world: scene 0 (or, with level > 0, that level's scene alone, as when Unity opens it;
+  // with seeker, the grid seeker's scene alone).
+  public static void Start(bool survey = false, int level = 0, bool seeker = false)
   {
     Engine.Reset();
     BootScene.survey = survey;
@@ -20,8 +21,9 @@ public static class Runner
     Engine.RegisterScene(1, MenuScene.Load);
     LevelScene.Register();
     Engine.RegisterScene(58, CreditsScene.Load);
+    Engine.RegisterScene(59, SeekerScene.Load);
     Engine.SetExecutionOrder(typeof(dMain), typeof(Message));
-    Engine.LoadScene(level > 0 ? level + 1 : 0);
+    Engine.LoadScene(seeker ? 59 : level > 0 ? level + 1 : 0);
     Frames(1);
   }
 

@@ -2,29 +2,13 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// A seeker on a 20x20 grid of 10-unit cells walks to a clicked point around a wall.
+// The grid seeker's scene, as --seeker opens it: the seeker walks to a clicked point around the wall.
 public class SeekerTests : GameTest
 {
   [Fact]
   public void SeekerWalksAroundWallToClickedPoint()
   {
-    ToMenu(); // past the splash, whose end loads scene 1 in place of what is open
-    Engine.RegisterScene(100, () =>
-    {
-      PathFind grid = new GameObject("grid").AddComponent<PathFind>();
-      grid.size = 10; grid.width = 20; grid.height = 20;
-      grid.heuristic = Heuristic.HeuristicTypes.euclidean;
-      // The wall covers columns 9-10, rows 1-15: the only way past is over its top.
-      Place wall = new GameObject("wall").AddComponent<Place>();
-      wall.transform.position = new Vector3(100, 85, 85);
-      wall.size = new Vector2(20, 150);
-      grid.Scan(); // the grid the scene holds, as the editor bakes it
-      GameObject unit = new GameObject("seeker");
-      unit.transform.position = new Vector3(45, 45, 45);
-      unit.AddComponent<Seeker>().pathFind = grid;
-    });
-    Engine.LoadScene(100, true);
-    Runner.Frames(1);
+    Runner.Start(seeker: true);
     Transform seeker = GameObject.Find("seeker").transform;
 
     var log = new StringWriter();
