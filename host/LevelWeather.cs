@@ -6,7 +6,8 @@ using static Build;
 
 static partial class LevelScene
 {
-  // Raiders come at 40 s and 80 s of play in the desert; the blizzard at the same times in winter.
+  // Raiders come at 40 s and 80 s of play in the desert; the blizzard at the same times in winter,
+  // blowing once from the warning to the blow.
   static void EventSites(Transform t, CurveMove events)
   {
     if (season != LevelInfo.seasonType.desert && season != LevelInfo.seasonType.winter) return;
@@ -16,7 +17,8 @@ static partial class LevelScene
     ev.progr = Progress("eventTimerBar", events.transform, 512, 690, 200, 10);
     ev.move = events;
     ev.places = HousePlaces;
-    ev.blizzard = Particles("blizzard", ev.transform);
+    ev.blizzard = Particles("blizzard", ev.transform, false);
+    ev.blizzard.duration = 16;
     ev.attackers = System.Array.ConvertAll(HousePlaces, house => Raider(ev.transform, house));
   }
 
@@ -59,6 +61,7 @@ static partial class LevelScene
     {
       var drops = Particles("waterfall", t);
       drops.gameObject.AddComponent<ForParticle>().playBackSpeed = 0.5f;
+      drops.Play();
     }
     if (season == LevelInfo.seasonType.desert || season == LevelInfo.seasonType.underGround) return;
     var weather = Add<Weather>("weather", t);
@@ -79,6 +82,7 @@ static partial class LevelScene
     weather.heavyRain2 = Particles("heavyRainFar", weather.transform);
     weather.snow = Particles("snow", weather.transform);
     weather.psLightRays = Particles("lightRays", weather.transform);
+    weather.psLightRays.Play();
   }
 
   static ShadeBase Shade(string name, Transform parent)

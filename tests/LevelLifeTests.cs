@@ -59,9 +59,12 @@ public class LevelLifeTests : GameTest
     Runner.Click("btn1");
     Runner.Wait(50);
     Assert.False(house.Broken);
+    Assert.False(Plays("blizzard"));
     Assert.Equal(1, TaskMan.Instance.info[(int)TaskMan.TaskType.house1def]);
     Assert.Equal(0, Engine.Errors);
   }
+
+  static bool Plays(string ps) { return Runner.Find(ps).GetComponent<ParticleSystem>().isPlaying; }
 
   static bool Sounds(string clip)
   {
@@ -73,10 +76,12 @@ public class LevelLifeTests : GameTest
   [Fact]
   public void WeatherAndAmbientLifePlayTheirSounds()
   {
+    InLevel(9);
+    Assert.True(Plays("waterfall"));
     InLevel(49);
-    Assert.True(Sounds("eForest"));
+    Assert.True(Sounds("eForest") && Plays("lightRays"));
     Runner.Wait(21);
-    Assert.True(Runner.Find("heavyRain").GetComponent<ParticleSystem>().isPlaying);
+    Assert.True(Plays("heavyRain"));
     Assert.True(Sounds("rainHeavy"));
     bool thunder = false;
     for (int i = 0; i < 8 * 30 && !thunder; i++) { Runner.Frames(1); thunder = Sounds("thunder1") || Sounds("thunder2"); }
