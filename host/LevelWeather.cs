@@ -6,8 +6,8 @@ using static Build;
 
 static partial class LevelScene
 {
-  // Raiders come at 40 s and 80 s of play in the desert; the blizzard at the same times in winter,
-  // blowing once from the warning to the blow.
+  // Raiders come at 40 s and 80 s of play in the desert, one to each building place; the blizzard
+  // at the same times in winter, blowing once from the warning to the blow.
   static void EventSites(Transform t, CurveMove events)
   {
     if (season != LevelInfo.seasonType.desert && season != LevelInfo.seasonType.winter) return;
@@ -16,10 +16,10 @@ static partial class LevelScene
     ev.timers = new float[] { 40, 40 };
     ev.progr = Progress("eventTimerBar", events.transform, 512, 690, 200, 10);
     ev.move = events;
-    ev.places = HousePlaces;
+    ev.places = t.gameObject.GetComponentsInChildren<FreePlace>();
     ev.blizzard = Particles("blizzard", ev.transform, false);
     ev.blizzard.duration = 16;
-    ev.attackers = System.Array.ConvertAll(HousePlaces, house => Raider(ev.transform, house));
+    ev.attackers = System.Array.ConvertAll(ev.places, house => Raider(ev.transform, house));
   }
 
   // A raider runs to its house; its clip calls Attack when it arrives and ParticleOff as it leaves.

@@ -42,23 +42,25 @@ public class LevelLifeTests : GameTest
   }
 
   [Fact]
-  public void RaidersBreakAnUndefendedHouseOnTimeAndTheBlizzardSparesADefendedOne()
+  public void RaidersAndTheBlizzardBreakUndefendedHousesBuiltOnAnyPlace()
   {
     InLevel(14);
-    var house = Runner.Find("house1").GetComponent<FreePlace>();
-    Runner.Click("townHall");
-    Runner.Click("btn0");
+    var house = Site<FreePlace>("place1");
+    Do("place1", "btn0", "btn0");
     Runner.Wait(35);
-    Assert.False(house.Broken);
+    Assert.Equal(FreePlace.eState.normal, house.state);
     Runner.Wait(15);
     Assert.True(house.Broken);
 
     InLevel(22);
-    house = Runner.Find("house1").GetComponent<FreePlace>();
-    Runner.Click("house1");
-    Runner.Click("btn1");
-    Runner.Wait(50);
-    Assert.False(house.Broken);
+    house = Site<FreePlace>("place1");
+    Do("townHall", "btn0");
+    Do("house1", "btn1");
+    Runner.Wait(4);
+    Do("place1", "btn0", "btn0");
+    Runner.Wait(46);
+    Assert.True(house.Broken);
+    Assert.False(Site<FreePlace>("house1").Broken);
     Assert.False(Plays("blizzard"));
     Assert.Equal(1, TaskMan.Instance.info[(int)TaskMan.TaskType.house1def]);
     Assert.Equal(0, Engine.Errors);
