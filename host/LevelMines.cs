@@ -12,13 +12,14 @@ static partial class LevelScene
   static void MineSites(Transform t)
   {
     // A trunk of junctions at x 400 going up from home, and a node of its own beside it for each
-    // site: the site stands just above its node.
+    // site: the site stands just above its node (the mines higher, so that their drops land clear
+    // of the trees below).
     var trunk = new int[6];
     for (int r = 0; r < trunk.Length; r++) trunk[r] = Node(400, 320 + 60 * r, r == 0 ? 0 : trunk[r - 1]);
     System.Func<int, float, int> own = (r, x) => Node(x, 320 + 60 * r, trunk[r]);
 
-    MineSite("goldMine", t, 375, 350, own(0, 375), Mine.eMineType.GoldMine, dRes.ResType.Gold, 30, true);
-    MineSite("fruitFarm", t, 425, 350, own(0, 425), Mine.eMineType.FruitFarm, dRes.ResType.Food, 30, false);
+    MineSite("goldMine", t, 375, 370, own(0, 375), Mine.eMineType.GoldMine, dRes.ResType.Gold, 30, true);
+    MineSite("fruitFarm", t, 425, 370, own(0, 425), Mine.eMineType.FruitFarm, dRes.ResType.Food, 30, false);
     MineSite("forester", t, 375, 410, own(1, 375), Mine.eMineType.ForesterHouse, dRes.ResType.Wood, 20, false);
     LampSite("fire", t, 425, 410, own(1, 425), Lamp.lampType.fire, new dRes(dRes.ResType.Wood, 5));
 

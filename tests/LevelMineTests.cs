@@ -46,6 +46,13 @@ public class LevelMineTests : GameTest
     return string.Join(" ", drops.Select(d => d.Type + " " + d.Count));
   }
 
+  // Picks up the drops lying by the mines (west of the town hall), each where it lies.
+  static void PickUp()
+  {
+    foreach (DropProduct d in Taken().Where(d => d.sprite.transform.position.x < 460))
+      Runner.ClickAt(d.sprite.transform.position.x, d.sprite.transform.position.y);
+  }
+
   // Hires one more worker at the town hall.
   static void Hire()
   {
@@ -168,6 +175,8 @@ public class LevelMineTests : GameTest
     Assert.False(Shows("mineBalance"));
     Runner.Wait(1);
     Assert.Equal(gold.siNoRes, goldSprite.spriteId);
+    PickUp();
+    Assert.Equal(110, GameRes.Instance.Gold);
     Assert.Equal(30, Achieved(Achieve.Types.mineGold));
     Assert.Equal(1, Achieved(Achieve.Types.emptyGoldMine));
 
@@ -180,6 +189,9 @@ public class LevelMineTests : GameTest
     Assert.Equal(farm.sprIdState[1], farmSprite.spriteId);
     Until(() => farm.amountRes == 0);
     Assert.Equal(farm.siNoRes, farmSprite.spriteId);
+    Runner.Wait(1);
+    PickUp();
+    Assert.Equal(80, GameRes.Instance.Food);
     Assert.Equal(30, Achieved(Achieve.Types.mineFood));
 
     // The forester's lamp burns while he works, and he comes out before each load of wood.
