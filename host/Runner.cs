@@ -118,7 +118,7 @@ public static class Runner
         string[] xy = arg.Split(' ');
         ClickAt(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
         break;
-      case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
+      case "key": KeyCode key; if (Enum.TryParse(arg, out key)) Key(key); else output.WriteLine("unknown key " + arg); break;
       case "type": Type(arg); break;
       case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
       case "look": foreach (string l in Look()) output.WriteLine("  " + l); break;
