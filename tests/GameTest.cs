@@ -67,6 +67,12 @@ public abstract class GameTest : IDisposable
     foreach (string b in buttons) Xunit.Assert.True(Runner.Click(b));
   }
 
+  // Moves the mouse onto each drop, where it lies.
+  protected static void PickUp(IEnumerable<DropProduct> drops)
+  {
+    foreach (DropProduct d in drops.ToList()) Runner.ClickAt(d.sprite.transform.position.x, d.sprite.transform.position.y);
+  }
+
   // The drops lying on the ground now.
   protected static HashSet<DropProduct> Taken() { return new HashSet<DropProduct>(G.Drop.ProductList.Where(d => !d.canUse)); }
 

@@ -18,12 +18,6 @@ public class LevelFlowTests : GameTest
     Runner.Wait(2);
   }
 
-  static void Hire()
-  {
-    Runner.Click("townHall");
-    Runner.Click("btn0");
-  }
-
   [Fact]
   public void LevelLoadsWaitsAndRestarts()
   {
@@ -32,7 +26,7 @@ public class LevelFlowTests : GameTest
     Assert.Equal(2, LevelInfo.Instance.level);
     Runner.Wait(3);
     Assert.Equal(0, GameTimer.Instance.playTime);
-    Hire();
+    Do("townHall", "btn0");
     Runner.Wait(1);
     Assert.True(GameTimer.Instance.playTime > 0);
 
@@ -51,7 +45,7 @@ public class LevelFlowTests : GameTest
   public void PauseMenuStopsTimeAndOffersItsChoices()
   {
     PlayLevel2();
-    Hire();
+    Do("townHall", "btn0");
     Runner.Key(KeyCode.Escape);
     float played = GameTimer.Instance.playTime;
     Runner.Wait(2);
@@ -93,7 +87,7 @@ public class LevelFlowTests : GameTest
   public void StarsFallOnTimeAndTimeRunsOut()
   {
     PlayLevel2();
-    Hire();
+    Do("townHall", "btn0");
     Runner.Wait(91);
     Assert.Equal(2, GameTimer.Instance.Stars);
     Runner.Wait(60);
@@ -123,7 +117,7 @@ public class LevelFlowTests : GameTest
   {
     InLevel(3);
     int hired = Achieve.info[(int)Achieve.Types.worker];
-    Hire();
+    Do("townHall", "btn0");
     Assert.Equal(50, GameRes.Instance.Gold);
     Runner.Wait(2);
     Assert.Single(G.Work.Workers);

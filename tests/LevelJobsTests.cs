@@ -23,8 +23,7 @@ public class LevelJobsTests : GameTest
 
   static void PickWood()
   {
-    Vector3 p = Taken().First(d => d.Type == dRes.ResType.Wood).sprite.transform.position;
-    Runner.ClickAt(p.x, p.y);
+    PickUp(new[] { Taken().First(d => d.Type == dRes.ResType.Wood) });
   }
 
   [Fact]

@@ -23,13 +23,6 @@ public class LevelMachineTests : GameTest
     return drops.Where(d => ((Vector2)d.sprite.transform.position - at).magnitude < 100).ToList();
   }
 
-  // Lets the drops land, then moves the mouse onto each.
-  static void PickUp(List<DropProduct> drops)
-  {
-    Runner.Wait(1.5f);
-    foreach (DropProduct d in drops) Runner.ClickAt(d.sprite.transform.position.x, d.sprite.transform.position.y);
-  }
-
   static bool WorkerHome() { return GameRes.Instance.AvailableWorkers == GameRes.Instance.MaxWorkers; }
 
   [Fact]
@@ -100,6 +93,7 @@ public class LevelMachineTests : GameTest
     Assert.Equal(80, GameRes.Instance.Gold);
     List<DropProduct> made = By("tnt", Until(() => tnt.ObjState == TE.GameObjState.broken));
     Assert.Equal(5, made.Count(d => d.Type == dRes.ResType.SpecRes1 && d.Count == 1));
+    Runner.Wait(1.5f); // the drops land
     PickUp(made);
     Assert.Equal(5, GameRes.Instance.SpecRes1);
     Until(WorkerHome);
@@ -136,6 +130,7 @@ public class LevelMachineTests : GameTest
       Assert.Equal(TE.GameObjState.process, troll.ObjState);
       List<DropProduct> got = By("troll", Until(() => troll.ObjState == TE.GameObjState.normal));
       Assert.Equal(25, got.Single(d => d.Type == dRes.ResType.Gold).Count);
+      Runner.Wait(1.5f);
       PickUp(got);
       Assert.Equal(100 + 25 * trade, GameRes.Instance.Gold);
       Until(WorkerHome);

@@ -49,8 +49,7 @@ public class LevelMineTests : GameTest
   // Picks up the drops lying by the mines (west of the town hall), each where it lies.
   static void PickUp()
   {
-    foreach (DropProduct d in Taken().Where(d => d.sprite.transform.position.x < 460))
-      Runner.ClickAt(d.sprite.transform.position.x, d.sprite.transform.position.y);
+    PickUp(Taken().Where(d => d.sprite.transform.position.x < 460));
   }
 
   // Hires one more worker at the town hall.

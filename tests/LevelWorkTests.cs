@@ -18,13 +18,6 @@ public class LevelWorkTests : GameTest
     Assert.True(done());
   }
 
-  // Hires a worker at a site: the site, then the panel's first button.
-  static void Hire(string site)
-  {
-    Assert.True(Runner.Click(site));
-    Assert.True(Runner.Click("btn0"));
-  }
-
   // A treasure dropped and not yet picked up.
   static bool Treasure() { return G.Drop.ProductList.Any(d => !d.canUse && d.Type == dRes.ResType.SpecRes1); }
 
@@ -33,11 +26,7 @@ public class LevelWorkTests : GameTest
   {
     Vector2 at = Runner.Find(site).transform.position;
     Runner.Wait(1.5f);
-    foreach (DropProduct d in G.Drop.ProductList.Where(d => !d.canUse).ToList())
-    {
-      Vector3 p = d.sprite.transform.position;
-      if (((Vector2)p - at).magnitude < 100) Runner.ClickAt(p.x, p.y);
-    }
+    PickUp(Taken().Where(d => ((Vector2)d.sprite.transform.position - at).magnitude < 100));
   }
 
   [Fact]
@@ -45,7 +34,7 @@ public class LevelWorkTests : GameTest
   {
     InLevel(11);
     var trolley = Site<Delivery>("trolley");
-    Hire("trolley");
+    Do("trolley", "btn0");
     Assert.Equal(0, GameRes.Instance.AvailableWorkers);
     Assert.False(G.GI.Buttons[0].Enable); // no free worker for the second point
     Assert.True(G.GI.Buttons[1].Enable);
@@ -55,7 +44,7 @@ public class LevelWorkTests : GameTest
     Assert.True(Runner.Click("trolley"));
     Assert.False(Shows("objectName: Trolley"));
 
-    Hire("stonePit");
+    Do("stonePit", "btn0");
     Until(() => Info(TaskMan.TaskType.fillHole) == 1);
     Assert.Equal(73, Runner.Find("stonePit/pitFill").GetComponent<tk2dSprite>().spriteId);
     Assert.Equal(74, Runner.Find("stonePit/pitFillNext").GetComponent<tk2dSprite>().spriteId);
@@ -68,13 +57,13 @@ public class LevelWorkTests : GameTest
   {
     InLevel(44);
     var fest = Site<Festival>("festival");
-    Hire("festival");
+    Do("festival", "btn0");
     Assert.Equal(80, GameRes.Instance.Gold);
     Assert.Equal(TE.GameObjState.process, fest.ObjState);
     Until(() => fest.ObjState == TE.GameObjState.normal, 6);
     Until(() => GameRes.Instance.AvailableWorkers == 1, 3);
 
-    Hire("festival");
+    Do("festival", "btn0");
     Until(() => Field<bool>(fest, "isDancing"), 3);
     Assert.True(Runner.Find("festival/festivalLights").GetComponent<ParticleSystem>().isPlaying);
     Assert.False(Music.Instance.source.isPlaying);
@@ -99,7 +88,7 @@ public class LevelWorkTests : GameTest
     InLevel(54);
     var titanic = Site<Titanic>("titanic");
     NeedProduct need = Site<NeedProduct>("titanic/needProduct");
-    Hire("titanic");
+    Do("titanic", "btn0");
     Until(() => need.icon.renderer.enabled, 3);
     Assert.Equal(57, need.icon.spriteId); // short of stone
     Runner.Wait(1);
@@ -116,7 +105,7 @@ public class LevelWorkTests : GameTest
     Assert.True(AchieveList.Instance.items[44].isEarned); // the titanic built
     Until(() => GameRes.Instance.AvailableWorkers == 1, 3);
 
-    Hire("temple");
+    Do("temple", "btn0");
     GameRes.Instance.AddStone(10);
     Until(() => Info(TaskMan.TaskType.restoreTemple) == 1, 5);
     Assert.Equal(0, GameRes.Instance.Stone);
@@ -130,7 +119,7 @@ public class LevelWorkTests : GameTest
     InLevel(45);
     var barrel = Site<WorkWhileRes>("barrel");
     NeedProduct need = Site<NeedProduct>("barrel/needProduct");
-    Hire("barrel");
+    Do("barrel", "btn0");
     Until(() => need.icon.renderer.enabled, 3);
     Assert.Equal(58, need.icon.spriteId); // short of wood
     GameRes.Instance.AddWood(15);
@@ -144,7 +133,7 @@ public class LevelWorkTests : GameTest
     Assert.True(Runner.Click("barrel"));
     Assert.False(Shows("objectName: Barrel"));
 
-    Hire("rum");
+    Do("rum", "btn0");
     GameRes.Instance.AddWood(10);
     Until(() => GameRes.Instance.Wood == 5, 4);
     Assert.Equal(45, GameRes.Instance.Food);
@@ -162,12 +151,12 @@ public class LevelWorkTests : GameTest
     InLevel(14);
     var tower = Site<WaterTower>("waterTower");
     Grape[] grapes = { Site<Grape>("grape1"), Site<Grape>("grape2") };
-    Hire("waterTower");
+    Do("waterTower", "btn0");
     Assert.Equal(80, GameRes.Instance.Gold);
     Until(() => tower.ObjState == TE.GameObjState.normal, 6);
     Assert.True(Runner.Find("waterTower/water").GetComponent<tk2dSpriteAnimator>().Playing);
     Until(() => GameRes.Instance.AvailableWorkers == 1, 3);
-    Hire("waterTower");
+    Do("waterTower", "btn0");
     for (int i = 0; i < 6; i++)
     {
       Until(() => grapes.Any(g => g.btn.Visible), 6);
@@ -193,7 +182,7 @@ public class LevelWorkTests : GameTest
     InLevel(44);
     var fest = Site<Festival>("festival");
     GameRes.Instance.UseRes(new dRes(dRes.ResType.Gold, 90));
-    Hire("festival");
+    Do("festival", "btn0");
     Assert.False(G.GI.Buttons[0].Enable);
     Assert.Equal(TE.GameObjState.broken, fest.ObjState);
     Assert.Equal(10, GameRes.Instance.Gold);
@@ -211,7 +200,7 @@ public class LevelWorkTests : GameTest
     Assert.Equal(TE.GameObjState.broken, fest.ObjState);
 
     var tower = Site<WaterTower>("waterTower");
-    Hire("waterTower");
+    Do("waterTower", "btn0");
     Assert.Equal(80, GameRes.Instance.Gold);
     Runner.Wait(0.5f);
     Assert.True(Runner.Click("btn0"));
@@ -226,10 +215,10 @@ public class LevelWorkTests : GameTest
   {
     InLevel(44);
     var fest = Site<Festival>("festival");
-    Hire("festival");
+    Do("festival", "btn0");
     Until(() => fest.ObjState == TE.GameObjState.normal, 6);
     Until(() => GameRes.Instance.AvailableWorkers == 1, 3);
-    Hire("festival");
+    Do("festival", "btn0");
     Until(() => Field<bool>(fest, "isDancing"), 3);
     Assert.False(Music.Instance.source.isPlaying);
     Runner.Wait(2);
