@@ -264,7 +264,7 @@ public class Delivery : Base {
 				
 				//спрайт окончится переводом.показать следующий
 				//если мы перешли на спрайт три сразу после заполнения первого... то не меняем, а добавляем множества.
-				if (reqSprState == 1) {
+				if (sprState == 1) {
 					sprOver.renderer.enabled = true;
 				}
 				// Each new stage fades the overlay in from fully transparent.

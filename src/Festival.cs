@@ -253,8 +253,9 @@ public class Festival : Base {
 	void LeaveWorker(bool all) {
 		if (acceptedWorkers > 0) {
 			place.GoBackWorker(all);
-			// The arrived count is reduced only when every accepted dancer has already arrived.
-			if (acceptedWorkers == workersIn) {
+			// The arrived count is reduced only when every accepted dancer has already arrived, or
+			// when everyone is dismissed.
+			if (all || acceptedWorkers == workersIn) {
 				workersIn--;
 				if (all) {workersIn = 0;}
 				if (workersIn == 0) {

@@ -48,7 +48,7 @@ public class Lamp : Base
         // Построена
         if ( built ) {
             objState = TE.GameObjState.normal;
-            TaskMan.Instance.AddInfoTask( TaskMan.TaskType.buildAllLamp, 1 );
+            TaskMan.Instance.AddInfoTask( lType == lampType.fire ? TaskMan.TaskType.lightFire : TaskMan.TaskType.buildAllLamp, 1 );
         } else {
             objState = TE.GameObjState.broken;
         }

@@ -145,10 +145,13 @@ public class MainHouse : Base
 
     public void CallBackGI( int btn, MiddleGI.btnMouseAction_t mouseAction, Vector3 pos )
     {
-        if ( TaskMan.Instance.HaveBank ) {
-            needed = BankWorkerCost;
-        } else {
-            needed = WorkerCost;
+        // A hire under way keeps the price paid, for its refund.
+        if ( objState != TE.GameObjState.process ) {
+            if ( TaskMan.Instance.HaveBank ) {
+                needed = BankWorkerCost;
+            } else {
+                needed = WorkerCost;
+            }
         }
 
         // Проигрывание подсказки.

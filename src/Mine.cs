@@ -144,7 +144,7 @@ public class Mine : Base
 							bodyAnim.renderer.enabled = false;
 						}
 						SetGIMode();
-						Achieve.AddInfo(Achieve.Types.emptyGoldMine, 1);
+						if (MineType == eMineType.GoldMine) Achieve.AddInfo(Achieve.Types.emptyGoldMine, 1);
 					}
 				}
 			}

@@ -398,7 +398,7 @@ public class Titanic : Base
 		if (acceptedWorkers > 0)
 		{
 			place.GoBackWorker(all);
-			if (acceptedWorkers == workersIn)
+			if (all || acceptedWorkers == workersIn)
 			{
 				workersIn--;
 				if (all) workersIn = 0;

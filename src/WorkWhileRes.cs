@@ -241,7 +241,7 @@ public class WorkWhileRes : Base {
     void LeaveWorker(bool all) {
         if (acceptedWorkers > 0) {
             place.GoBackWorker(all);
-            if (acceptedWorkers == workersIn) {
+            if (all || acceptedWorkers == workersIn) {
                 workersIn--;
                 if (all) workersIn = 0;
                 if (workersIn == 0) {

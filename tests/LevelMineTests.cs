@@ -201,7 +201,7 @@ public class LevelMineTests : GameTest
     Assert.Equal("Wood 10 Wood 10", Dropped(Until(() => forester.amountRes == 0, 12, "forester")));
     Assert.False(forester.lampAnim.renderer.enabled);
     Assert.Equal(forester.siNoRes, forester.GetComponent<tk2dSprite>().spriteId);
-    Assert.Equal(3, Achieved(Achieve.Types.emptyGoldMine));
+    Assert.Equal(1, Achieved(Achieve.Types.emptyGoldMine)); // the gold mine alone
     Runner.Wait(3);
     Assert.Equal(1, GameRes.Instance.AvailableWorkers);
     Assert.Equal(0, Engine.Errors);
@@ -234,7 +234,7 @@ public class LevelMineTests : GameTest
     Runner.Click("btn0");
     Assert.Equal("Food 10", Dropped(Until(() => farm.amountRes == 0, 5, "fruitFarm")));
     Runner.Wait(4);
-    Assert.Equal(1, Achieved(Achieve.Types.emptyGoldMine));
+    Assert.Equal(0, Achieved(Achieve.Types.emptyGoldMine)); // no gold mine
     Assert.Equal(2, GameRes.Instance.AvailableWorkers);
     Assert.True(Shows("mineEmpty: The fruit farm is empty"));
     Assert.Equal(0, Engine.Errors);

@@ -83,6 +83,27 @@ public class LevelWorkTests : GameTest
   }
 
   [Fact]
+  public void FestivalEndsWhileASecondDancerIsOnHisWay()
+  {
+    InLevel(44);
+    var fest = Site<Festival>("festival");
+    Do("festival", "btn0");
+    Until(() => fest.ObjState == TE.GameObjState.normal, 6);
+    Do("townHall", "btn0");
+    Until(() => GameRes.Instance.AvailableWorkers == 2, 6);
+    Do("festival", "btn0");
+    Until(() => Field<int>(fest, "curState") == 2 && Field<float>(fest, "timer") > 1.8f, 15);
+    Assert.True(Runner.Click("btn0"));
+    Until(() => Field<int>(fest, "curState") == 3, 1);
+    Assert.False(Field<bool>(fest, "isDancing"));
+    Assert.True(Music.Instance.source.isPlaying);
+    Runner.Wait(5);
+    PickUp("festival");
+    Assert.Equal(3, GameRes.Instance.SpecRes1);
+    Assert.Equal(0, Engine.Errors);
+  }
+
+  [Fact]
   public void TitanicAndTempleSpendTheirResourcesInSteps()
   {
     InLevel(54);
@@ -110,6 +131,23 @@ public class LevelWorkTests : GameTest
     Until(() => Info(TaskMan.TaskType.restoreTemple) == 1, 5);
     Assert.Equal(0, GameRes.Instance.Stone);
     Assert.Equal(0, Runner.Find("temple").GetComponent<tk2dSprite>().spriteId);
+    Assert.Equal(0, Engine.Errors);
+  }
+
+  [Fact]
+  public void TitanicIsFinishedWhileASecondWorkerIsOnHisWay()
+  {
+    InLevel(54);
+    var titanic = Site<Titanic>("titanic");
+    Do("townHall", "btn0");
+    Runner.Wait(4);
+    GameRes.Instance.AddStone(10);
+    Do("titanic", "btn0");
+    Until(() => Field<int>(titanic, "curState") == 9 && Field<float>(titanic, "timer") > 0.4f, 30);
+    Assert.True(Runner.Click("btn0"));
+    Until(() => Info(TaskMan.TaskType.buildTitanic) == 1, 2);
+    Assert.False(Runner.Find("titanic/titanicWork").GetComponent<ParticleSystem>().isPlaying);
+    Assert.False(Field<bool>(titanic, "inProcess"));
     Assert.Equal(0, Engine.Errors);
   }
 
@@ -142,6 +180,26 @@ public class LevelWorkTests : GameTest
     Assert.Equal(58, Site<NeedProduct>("rum/needProduct").icon.spriteId);
     PickUp("rum");
     Assert.Equal(2, GameRes.Instance.SpecRes2);
+    Assert.Equal(0, Engine.Errors);
+  }
+
+  [Fact]
+  public void BarrelIsDoneWhileASecondWorkerIsOnHisWay()
+  {
+    InLevel(45);
+    var barrel = Site<WorkWhileRes>("barrel");
+    Do("townHall", "btn0");
+    Runner.Wait(4);
+    Do("barrel", "btn0");
+    GameRes.Instance.AddWood(15);
+    Until(() => Field<int>(barrel, "producedItems") == 2 && Field<float>(barrel, "timer") > 1.8f, 10);
+    Assert.True(Runner.Click("btn0"));
+    Until(() => Field<int>(barrel, "producedItems") == 3, 1);
+    GameRes.Instance.AddWood(5); // less than the level's 20, so that it goes on
+    Runner.Wait(4);
+    Assert.Equal(5, GameRes.Instance.Wood);
+    Assert.Equal(3, Field<int>(barrel, "producedItems"));
+    Assert.Equal(2, GameRes.Instance.AvailableWorkers);
     Assert.Equal(0, Engine.Errors);
   }
 
