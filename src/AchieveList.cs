@@ -54,7 +54,7 @@ public class AchieveList : MonoBehaviour
 		bool b = true;
 		for (int i = 0; i < items.Length; i++) 
 		{
-			if (!items[i].isEarned)
+			if (i != 39 && !items[i].isEarned)
 			{
 				b = false;
 				break;

@@ -4,7 +4,7 @@ public class AmbientFx : MonoBehaviour {
 	
 	public float ambientVolume;
 	
-	int aSrcId;
+	int aSrcId = -1;
 
 	// Use this for initialization
 	void Start () {

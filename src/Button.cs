@@ -45,7 +45,7 @@ public class Button : MonoBehaviour {
       locked = value;
       if (spriteUp != null) rendUp.enabled = locked;
       if (locked) icon.color = lockedCol;
-      else        icon.color = enableCol;
+      else        icon.color = enable ? enableCol : disableCol;
     }
   }
   

@@ -116,7 +116,7 @@ public class CutSceneEnd : MonoBehaviour {
 			if (state == states.theEnd) state = states.compete;
 
 			if (state == states.logo) displayTimer = logoDisplayTime;
-			else if (state == states.theEnd) {
+			else if (state == states.compete) {
 				displayTimer = theEndDisplayTime;
 			} else displayTimer = titreDisplayTime;
 		} else if (alpha.Complete == -1) {

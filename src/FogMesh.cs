@@ -82,8 +82,8 @@ public class FogMesh : MonoBehaviour
                 tri[iTri] = idx + 1; iTri++;
 
                 tri[iTri] = inextVert; iTri++;
-                tri[iTri] = idx + nVertX + 1; iTri++;
                 tri[iTri] = idx + nVertX; iTri++;
+                tri[iTri] = idx + nVertX + 1; iTri++;
 
                 tri[iTri] = inextVert; iTri++;
                 tri[iTri] = idx; iTri++;

@@ -17,13 +17,12 @@ public class GameEvents : MonoBehaviour
 
 	void Start()
 	{
+		state = -1;
 		if (useEvents)
 		{
 			SetTimer();
 			progr.Progress = 1.0f;
 		}
-
-		state = -1;
 	}
 
 	void Update()

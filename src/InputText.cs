@@ -58,8 +58,8 @@ public class InputText : MonoBehaviour {
 		foreach(char currentChar in Input.inputString) {
 			if (currentChar == '\b') {
 				// Handle backspace
-				if (text.Length > 0) {
-					changedText = text.Substring(0, text.Length - 1);
+				if (changedText.Length > 0) {
+					changedText = changedText.Substring(0, changedText.Length - 1);
 					refreshText = true;
 				}
 			}

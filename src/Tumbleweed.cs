@@ -31,7 +31,7 @@ public class Tumbleweed : MonoBehaviour {
 		if (timer <= 0) {
 			List<int> idField = new List<int>(); // поле случайных неповторяющихся номеров
 			for (int i=0; i < tw.Length; i++) {
-				if (i != cur) idField.Add(i);
+				if (i != cur || tw.Length == 1) idField.Add(i);
 			}
 			cur = idField[UnityEngine.Random.Range(0, idField.Count)]; // случайный номер
 			tw[cur].Play();

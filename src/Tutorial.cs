@@ -612,6 +612,8 @@ public class ti_BuildHouse : TriggerItem{
 			
 			//act==========================================================
 			bool haveRes = GameRes.Instance.HaveResources(places[0].house.BuildInfo[1].Build);
+			if(state > 0 && !place)  //не осталось свободного места
+				HideTrigger();
 			if(state == 0){      // не активен  (действия при переходе)
 				if(haveRes && place && cdTimer <= 0){
 					if(f == -1){   //выводим на первый свободный

@@ -89,7 +89,7 @@ public class dMain : MonoBehaviour
   //-----------------------------------------------------------------
   void Awake() {
     if (Instance == null) Instance = this;
-    else Destroy(this.gameObject);
+    else { Destroy(this.gameObject); return; }
 
     GetComponent<dProfile>().Init();
     screen = GetComponent<dScreen>();

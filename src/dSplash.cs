@@ -34,10 +34,12 @@ public class dSplash: MonoBehaviour {
         needToHideSplash = false;
 
         iSplash = 0;
-        rendSplash.material.mainTexture = textures[iSplash];
+        if (textures.Count > 0) rendSplash.material.mainTexture = textures[iSplash];
 
         G.Fade.SetAlpha(1.0f);
-        G.Fade.Hide(OnSplashShow);
+        // With no splash image the start goes straight on.
+        if (textures.Count > 0) G.Fade.Hide(OnSplashShow);
+        else OnSplashHide();
     }
 
     void Update() {

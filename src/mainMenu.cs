@@ -507,6 +507,7 @@ public class MainMenu : MonoBehaviour {
     void OnChPlayerCancel()
     {
         ChangeState(mainMenuState.mainMenu);
+        SetHiPlayerText();
     }
 
     #endregion

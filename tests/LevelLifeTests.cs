@@ -108,6 +108,10 @@ public class LevelLifeTests : GameTest
       rolled = Runner.Find("tumbleweed1").GetComponent<Animation>().isPlaying || Runner.Find("tumbleweed2").GetComponent<Animation>().isPlaying;
     }
     Assert.True(rolled);
+    // Given one tumbleweed, it rolls again and again.
+    var tumble = Site<Tumbleweed>("tumbleweeds");
+    tumble.tw = new[] { tumble.tw[0] };
+    Runner.Wait(21);
     Assert.Equal(0, Engine.Errors);
   }
 }

@@ -65,7 +65,14 @@ public class LevelMineTests : GameTest
     OpenLevel(41);
     Lamp lamp1 = Site<Lamp>("lamp1"), lamp2 = Site<Lamp>("lamp2"), fire = Site<Lamp>("fire");
     FogHole hole = lamp1.holes[0];
-    Assert.Equal(32 * 24 * 4 * 3, Runner.Find("fog").GetComponent<MeshFilter>().mesh.triangles.Length);
+    Mesh fog = Runner.Find("fog").GetComponent<MeshFilter>().mesh;
+    int[] tri = fog.triangles;
+    Vector3[] v = fog.vertices;
+    Assert.Equal(32 * 24 * 4 * 3, tri.Length);
+    // Every triangle faces the same way, so that none is culled.
+    Assert.Single(Enumerable.Range(0, tri.Length / 3).Select(i => {
+      Vector3 a = v[tri[3 * i]], b = v[tri[3 * i + 1]], c = v[tri[3 * i + 2]];
+      return System.Math.Sign((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)); }).Distinct());
     Assert.False(hole.enable);
     Runner.Click("lamp2");
     Assert.False(Shows("objectName: Lamp"));

@@ -32,6 +32,20 @@ public class MenuTests : GameTest
   }
 
   [Fact]
+  public void StartGoesOnWithoutASplashImage()
+  {
+    string splash = Path.Combine(Application.dataPath, "Splash", "splash_0.jpg"), away = splash + ".away";
+    File.Move(splash, away);
+    try
+    {
+      ToMenu();
+      Assert.Equal(dMain.gameState.mainMenu, dMain.Instance.state);
+      Assert.Equal(0, Engine.Errors);
+    }
+    finally { File.Move(away, splash); }
+  }
+
+  [Fact]
   public void FirstPlayerIsCreatedAndKeptBetweenRuns()
   {
     ToMenu();

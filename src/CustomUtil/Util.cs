@@ -333,7 +333,7 @@ namespace CustomUtil
 
 			if(timer >= timePerState)
 			{
-				timer = timePerState - timer;
+				timer -= timePerState;
 				state++;
 
                 // The id that was fading in becomes the base, and the next id starts fading in
