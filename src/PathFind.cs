@@ -211,7 +211,7 @@ public class PathFind : MonoBehaviour {
 				// A null result is treated as a cell that has not been reached yet.
 				FNode neighbor = heap.Contain(nn);
 				if(neighbor == null || g < neighbor.g) {
-				float h = g + FHeuristic(Mathf.Abs(gN.x-x), Mathf.Abs(gN.y-y));
+				float h = g + FHeuristic(Mathf.Abs(gN.x-xx), Mathf.Abs(gN.y-yy));
 					if(neighbor == null) {
 						neighbor = new FNode(nn, n, g, h);
 						heap.Add(neighbor);

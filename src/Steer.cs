@@ -64,10 +64,12 @@ public class Steer {
 	}
 	
 	/// <summary>
-	/// A null or empty path finishes at once with an error code and leaves the old path in place.
-	/// If the unit was standing, its heading is reset to point along the new first leg.
+	/// A null or empty path finishes at once with an error code to the new callback and leaves the
+	/// old path in place. If the unit was standing, its heading is reset to point along the new
+	/// first leg.
 	/// </summary>
 	public void MoveOnPath(List<Vector2> path, OnPathCompleteDelegate OnPathComplete) {
+		this.OnPathComplete = OnPathComplete;
 		if(path == null) {
 			PathComplete(pathError_t.nullPath);
 			return;
@@ -79,7 +81,6 @@ public class Steer {
 		}
 		
 		this.path = path;
-		this.OnPathComplete = OnPathComplete;
 		
 		bool reset = false;
 		if(beg == end)

@@ -242,7 +242,7 @@ public class dPath: MonoBehaviour
                             }
                             else
                             {
-                                if (withObstacle && FindNodes[linkNodTmp].Obstacle) break;
+                                if (FindNodes[linkNodTmp].Close || withObstacle && FindNodes[linkNodTmp].Obstacle) break;
                                 prevNod = curNod;
                                 curNod = linkNodTmp;
                             }
@@ -394,7 +394,7 @@ public class dPath: MonoBehaviour
         for (int i = 0; i < Arcs.Count; i++)
         {
             if ((Arcs[i].Beg == beg && Arcs[i].End == end) || (Arcs[i].Beg == end && Arcs[i].End == beg))
-                Arcs.RemoveAt(i);
+                Arcs.RemoveAt(i--);
         }
     }
 

@@ -46,6 +46,7 @@ public class dWorkerMoveI
 	
 
     public void MoveOnPath(int[] path, OnPathCompleteDelegate OnPathComplete) {
+        this.OnPathComplete = OnPathComplete;
         if (path == null) {
             PathComplete(pathError_t.nullPath);
             return;
@@ -56,7 +57,6 @@ public class dWorkerMoveI
             return;
 		}
         this.path = path;
-        this.OnPathComplete = OnPathComplete;
 
         bool Straight = false;
         if (beg == end) {

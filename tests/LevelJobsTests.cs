@@ -102,6 +102,16 @@ public class LevelJobsTests : GameTest
     Runner.Wait(5);
     Assert.Equal(DMove.WorkerState.atBase, worker.State);
     Assert.Equal(path.Nodes[0], worker.move.CurPos);
+
+    // From a ring of three points joined to nothing else there is no way home, and the search ends.
+    int r0 = path.AddPoint(new Vector2(900, 700)), r1 = path.AddPoint(new Vector2(950, 700)), r2 = path.AddPoint(new Vector2(925, 740));
+    path.AddArc(r0, r1);
+    path.AddArc(r1, r2);
+    path.AddArc(r2, r0);
+    path.Init();
+    var search = System.Threading.Tasks.Task.Run(() => path.FindPath(0, r0, r0, path.Nodes[r0]));
+    Assert.True(search.Wait(5000));
+    Assert.Null(search.Result);
   }
 
   [Fact]
