@@ -85,7 +85,7 @@ public class LevelJobsTests : GameTest
   }
 
   [Fact]
-  public void WorkersTakeTheShortestWayOnTheLaidGraphAndComeHome()
+  public async System.Threading.Tasks.Task WorkersTakeTheShortestWayOnTheLaidGraphAndComeHome()
   {
     InLevel(2);
     dPath path = G.Work.path;
@@ -110,8 +110,8 @@ public class LevelJobsTests : GameTest
     path.AddArc(r2, r0);
     path.Init();
     var search = System.Threading.Tasks.Task.Run(() => path.FindPath(0, r0, r0, path.Nodes[r0]));
-    Assert.True(search.Wait(5000));
-    Assert.Null(search.Result);
+    Assert.Same(search, await System.Threading.Tasks.Task.WhenAny(search, System.Threading.Tasks.Task.Delay(5000)));
+    Assert.Null(await search);
   }
 
   [Fact]
