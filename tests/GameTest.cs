@@ -67,6 +67,13 @@ public abstract class GameTest : IDisposable
     foreach (string b in buttons) Xunit.Assert.True(Runner.Click(b));
   }
 
+  // Hires one more worker at the town hall.
+  protected static void Hire()
+  {
+    Do("townHall", "btn0");
+    Runner.Wait(3.5f);
+  }
+
   // Moves the mouse onto each drop, where it lies.
   protected static void PickUp(IEnumerable<DropProduct> drops)
   {

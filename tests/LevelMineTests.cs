@@ -52,13 +52,6 @@ public class LevelMineTests : GameTest
     PickUp(Taken().Where(d => d.sprite.transform.position.x < 460));
   }
 
-  // Hires one more worker at the town hall.
-  static void Hire()
-  {
-    Do("townHall", "btn0");
-    Runner.Wait(3.5f);
-  }
-
   [Fact]
   public void LampsAreLitOpeningTheFogAndTheFireIsLit()
   {

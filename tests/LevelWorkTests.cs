@@ -18,6 +18,16 @@ public class LevelWorkTests : GameTest
     Assert.True(done());
   }
 
+  // Level 44's festival, built by its one worker.
+  static Festival BuiltFestival()
+  {
+    InLevel(44);
+    var fest = Site<Festival>("festival");
+    Do("festival", "btn0");
+    Until(() => fest.ObjState == TE.GameObjState.normal, 6);
+    return fest;
+  }
+
   // A treasure dropped and not yet picked up.
   static bool Treasure() { return G.Drop.ProductList.Any(d => !d.canUse && d.Type == dRes.ResType.SpecRes1); }
 
@@ -85,12 +95,8 @@ public class LevelWorkTests : GameTest
   [Fact]
   public void FestivalEndsWhileASecondDancerIsOnHisWay()
   {
-    InLevel(44);
-    var fest = Site<Festival>("festival");
-    Do("festival", "btn0");
-    Until(() => fest.ObjState == TE.GameObjState.normal, 6);
-    Do("townHall", "btn0");
-    Until(() => GameRes.Instance.AvailableWorkers == 2, 6);
+    Festival fest = BuiltFestival();
+    Hire();
     Do("festival", "btn0");
     Until(() => Field<int>(fest, "curState") == 2 && Field<float>(fest, "timer") > 1.8f, 15);
     Assert.True(Runner.Click("btn0"));
@@ -139,8 +145,7 @@ public class LevelWorkTests : GameTest
   {
     InLevel(54);
     var titanic = Site<Titanic>("titanic");
-    Do("townHall", "btn0");
-    Runner.Wait(4);
+    Hire();
     GameRes.Instance.AddStone(10);
     Do("titanic", "btn0");
     Until(() => Field<int>(titanic, "curState") == 9 && Field<float>(titanic, "timer") > 0.4f, 30);
@@ -188,8 +193,7 @@ public class LevelWorkTests : GameTest
   {
     InLevel(45);
     var barrel = Site<WorkWhileRes>("barrel");
-    Do("townHall", "btn0");
-    Runner.Wait(4);
+    Hire();
     Do("barrel", "btn0");
     GameRes.Instance.AddWood(15);
     Until(() => Field<int>(barrel, "producedItems") == 2 && Field<float>(barrel, "timer") > 1.8f, 10);
@@ -271,10 +275,7 @@ public class LevelWorkTests : GameTest
   [Fact]
   public void DismissedDancerStopsTheDanceAndTheMusicGoesOn()
   {
-    InLevel(44);
-    var fest = Site<Festival>("festival");
-    Do("festival", "btn0");
-    Until(() => fest.ObjState == TE.GameObjState.normal, 6);
+    Festival fest = BuiltFestival();
     Until(() => GameRes.Instance.AvailableWorkers == 1, 3);
     Do("festival", "btn0");
     Until(() => Field<bool>(fest, "isDancing"), 3);
