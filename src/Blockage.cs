@@ -162,7 +162,6 @@ public class Blockage : Base {
 
 	
 	void SetGIMode() {
-		bool vs = true;
 		if (focus) {
 			G.GI.SetCallBack(CallBackGI);
 			G.GI.SetObstacle(place.obstacleOnTheWay);
@@ -172,7 +171,7 @@ public class Blockage : Base {
 				G.GI.IconSpriteId = 171;
 				// Button 0 serves as cancel and is shown only while workers are still on their
 				// way.
-				G.GI.Buttons[0].Visible = (waitForWorker == vs);
+				G.GI.Buttons[0].Visible = waitForWorker;
 				if (waitForWorker) {
 					G.GI.Buttons[0].Enable = true;	
 				}
