@@ -223,7 +223,6 @@ public class Festival : Base {
 	}
 	
 	void SetGIMode() {
-		bool vs = true;
 		if (focus) {
 			G.GI.SetCallBack(CallBackGI);
 			G.GI.SetObstacle(place.obstacleOnTheWay);
@@ -231,7 +230,7 @@ public class Festival : Base {
 			
 			if (objState == TE.GameObjState.process) {
 				G.GI.IconSpriteId = 134;
-				G.GI.Buttons[0].Visible = (waitForWorker == vs);
+				G.GI.Buttons[0].Visible = waitForWorker;
 				if (waitForWorker) {
 					G.GI.Buttons[0].Enable = true;	
 				}
