@@ -355,7 +355,6 @@ public class Bridge : Base
 
     private void SetGIMode()
     {
-        const bool waiting = true;
         if (focus)
         {
             G.GI.SetCallBack(CallBackGI);
@@ -371,7 +370,7 @@ public class Bridge : Base
                 {
                     G.GI.IconSpriteId = 134;
                 }
-                G.GI.Buttons[0].Visible = waitForWorker == waiting;
+                G.GI.Buttons[0].Visible = waitForWorker;
                 if (waitForWorker)
                 {
                     G.GI.Buttons[0].Enable = true;
