@@ -188,12 +188,12 @@ public class Mine : Base
 			}
 			else if (objState == TE.GameObjState.normal)
 			{
-				bool b1 = false, b2 = false;
+				bool hireOK = false, leaveOK = false;
 				if (acceptedWorkers < place.maxWorkers) 
-					b1 = GameRes.Instance.HaveResources(dRes.Invite);
-				if (acceptedWorkers > 0) b2 = true;
-				G.GI.Buttons[0].Enable = b1;
-				G.GI.Buttons[1].Enable = b2;
+					hireOK = GameRes.Instance.HaveResources(dRes.Invite);
+				if (acceptedWorkers > 0) leaveOK = true;
+				G.GI.Buttons[0].Enable = hireOK;
+				G.GI.Buttons[1].Enable = leaveOK;
 			}
 		}
 	}
@@ -264,7 +264,6 @@ public class Mine : Base
 	{
 		if (!focus) return;
 
-		bool one = true; 
 		G.GI.SetCallBack(CallBackGI);
 		G.GI.mineNoRes = amountRes <= 0;
 		G.GI.noResInMineTxt.text = Lang.GetText(501 + (int)MineType);
@@ -273,7 +272,7 @@ public class Mine : Base
 		if (objState == TE.GameObjState.process)
 		{
 			G.GI.IconSpriteId = 134;
-			G.GI.Buttons[0].Visible = waitForWorker == one;
+			G.GI.Buttons[0].Visible = waitForWorker;
 			if (waitForWorker) G.GI.Buttons[0].Enable = true;
 		}
 		if (objState == TE.GameObjState.normal)
@@ -320,7 +319,7 @@ public class Mine : Base
 		int spCnt = sprIdState.Length;
 		float prog = (float)amountRes / (float) fullAmountRes;
 		float pp = 1f / spCnt;
-		int spNum = (int)((float)prog / pp );
+		int spNum = (int)(prog / pp );
 		sprite.spriteId = sprIdState[spNum];
 	}
 
