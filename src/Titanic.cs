@@ -177,12 +177,12 @@ public class Titanic : Base
 		{
 			if (objState == TE.GameObjState.normal) //построен
 			{
-				bool b1 = false, b2 = false;
+				bool hireOK = false, leaveOK = false;
 				if (acceptedWorkers < place.maxWorkers) 
-					b1 = GameRes.Instance.HaveResources(dRes.Invite);
-				if (acceptedWorkers > 0) b2 = true;
-				G.GI.Buttons[0].Enable = b1;
-				G.GI.Buttons[1].Enable = b2;
+					hireOK = GameRes.Instance.HaveResources(dRes.Invite);
+				if (acceptedWorkers > 0) leaveOK = true;
+				G.GI.Buttons[0].Enable = hireOK;
+				G.GI.Buttons[1].Enable = leaveOK;
 			}
 		}
 	}
@@ -256,10 +256,10 @@ public class Titanic : Base
 			sprOver.renderer.enabled = true;
 			changeAlpha.Change(0);
 		}
-		else CnahgeState();
+		else ChangeState();
 	}
 
-	void CnahgeState()
+	void ChangeState()
 	{
 		timer = 0;
 
@@ -313,7 +313,7 @@ public class Titanic : Base
 			if (sprState < swapCnt)
 				sprOver.spriteId = curSi[sprState + 1];
 			sprState++;
-			CnahgeState();
+			ChangeState();
 		}
 	}
 
