@@ -82,7 +82,7 @@ public class Hydrant : Base
                             focus = false;
                         }
                         TaskMan.Instance.AddInfoTask( TaskMan.TaskType.extinguishFire, 1 );
-                        if ( TaskMan.Instance.info[156] == 3 ) {
+                        if ( TaskMan.Instance.info[(int)TaskMan.TaskType.extinguishFire] == 3 ) {
                             Achieve.AddInfo( Achieve.Types.extinguishFire, 1 );
                         }
                     }
