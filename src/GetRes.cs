@@ -38,7 +38,7 @@ public class GetRes : Base
 	CustomUtil.ChangeValueF changeMultCol;
 
 	[HideInInspector]
-	new tk2dSpriteAnimator anim;
+	tk2dSpriteAnimator anim;
 	Mesh mesh;
 	Material mat;
 	MaterialPropertyBlock matProperty;
@@ -146,7 +146,7 @@ public class GetRes : Base
 		growTimer = 0;
 		
 		changeAlpha = new CustomUtil.ChangeValueF(1f, SetSprAlpha);
-		changeMultCol = new CustomUtil.ChangeValueF(1f, SetMultCol);
+		changeMultCol = new CustomUtil.ChangeValueF(GameConst.speedCol, SetMultCol);
 		
 		maxState = state = 1;
 		if(GetResType != eGetResType.Chest)
@@ -266,7 +266,7 @@ public class GetRes : Base
 			
 			if(IsWayClear)
 			{
-				changeMultCol.Change(1.5f);
+				changeMultCol.Change(GameConst.maxMultCol);
 			}
 		}
 	}
@@ -288,11 +288,11 @@ public class GetRes : Base
 		{
 			if(changeMultCol.Complete == 1)
 			{	// идем вверх
-				changeMultCol.Change(1.2f);
+				changeMultCol.Change(GameConst.minMultCol);
 			}
-			else if(changeMultCol.Complete == -1 || changeMultCol.Value < 1.2f)
+			else if(changeMultCol.Complete == -1 || changeMultCol.Value < GameConst.minMultCol)
 			{	// идем вниз
-				changeMultCol.Change(1.5f);
+				changeMultCol.Change(GameConst.maxMultCol);
 			}
 		}
 		else
