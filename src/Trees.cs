@@ -71,7 +71,7 @@ public class Trees : MonoBehaviour
 		waitForWorker = false;
 
 		changeAlpha = new CustomUtil.ChangeValueF(1f, SetSprAlpha);
-		changeMultCol = new CustomUtil.ChangeValueF(1f, SetMultCol);
+		changeMultCol = new CustomUtil.ChangeValueF(GameConst.speedCol, SetMultCol);
 		mT = new CustomUtil.MouseTrack();
 	}
 	
@@ -115,11 +115,11 @@ public class Trees : MonoBehaviour
 		{
 			if(changeMultCol.Complete == 1)
 			{	// идем вверх
-				changeMultCol.Change(1.2f);
+				changeMultCol.Change(GameConst.minMultCol);
 			}
-			else if(changeMultCol.Complete == -1 || changeMultCol.Value < 1.2f)
+			else if(changeMultCol.Complete == -1 || changeMultCol.Value < GameConst.minMultCol)
 			{	// идем вниз
-				changeMultCol.Change(1.5f);
+				changeMultCol.Change(GameConst.maxMultCol);
 			}
 		}
 		else
@@ -137,7 +137,7 @@ public class Trees : MonoBehaviour
 			
 			if(IsWayClear)
 			{
-				changeMultCol.Change(1.5f);
+				changeMultCol.Change(GameConst.maxMultCol);
 			}
 		}
 	}
