@@ -23,7 +23,7 @@ public class TrainBuild : Base
 		animState = 0;
 		trainTransf = animBuildR.GetComponent<Transform>();
 		wheelsTransf = animWheels.GetComponent<Transform>();
-		animBuildR.AnimationCompleted = new System.Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip>(AnimCompleteBuildR);
+		animBuildR.AnimationCompleted = AnimCompleteBuildR;
 		animWheels.renderer.enabled = false;
 		isMoveTrain = false;
 		selected.Hide ();
