@@ -79,9 +79,9 @@ public class Delivery : Base {
 		}
 		// Creates one slot per possible worker. The node setup below reads place.ExtraPoints up to
 		// index maxWorkers, so that list needs maxWorkers + 1 entries.
-		int mney = place.maxWorkers;
-		workInfo = new deliveryState[mney];
-		for (int qi = 0; qi < mney; ++qi) {
+		int slotCount = place.maxWorkers;
+		workInfo = new deliveryState[slotCount];
+		for (int qi = 0; qi < slotCount; ++qi) {
 			workInfo[qi] = new deliveryState();
 			workInfo[qi].myId = qi;
 			workInfo[qi].state = deliveryState.states.empty;
@@ -91,14 +91,14 @@ public class Delivery : Base {
 			workInfo[qi].timer = 0f;
 			// In the stone pit every slot picks up at ExtraPoints[0] and drops at its own point
 			// qi+1. In the trolley each slot picks up at its own point qi, and all slots drop at
-			// ExtraPoints[mney]. For example, with maxWorkers 2 the pit slots use base 0 with
+			// ExtraPoints[slotCount]. For example, with maxWorkers 2 the pit slots use base 0 with
 			// targets 1 and 2, while the trolley slots use bases 0 and 1 with target 2.
 			if (objType == TE.GameObjType.stonePit) {
 				workInfo[qi].baseNode = place.ExtraPoints[0].idPoint; // знач следующей точки (от камня) не меняем
 				workInfo[qi].targNode = place.ExtraPoints[qi+1].idPoint;
 			} else if (objType == TE.GameObjType.trolley) {
 				workInfo[qi].baseNode = place.ExtraPoints[qi].idPoint;
-				workInfo[qi].targNode = place.ExtraPoints[mney].idPoint; // знач точки очереди не меняем
+				workInfo[qi].targNode = place.ExtraPoints[slotCount].idPoint; // знач точки очереди не меняем
 			}
 		}
 		if (!IsWayClear) {
