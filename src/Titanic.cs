@@ -117,7 +117,7 @@ public class Titanic : Base
 			resPerState2 = new dRes(res2[0].type, res2[0].count / statesPerRes);
 		}
 
-		kTimePerWorker = (1f / (float)place.maxWorkers);
+		kTimePerWorker = (1f / place.maxWorkers);
 		swapCnt = curSi.Length - 1; //на 1 меняется вместе с прозначностью
 		statesPerSwap = (float)(resStates * statesPerRes) / (float)swapCnt;
 
