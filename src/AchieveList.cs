@@ -51,17 +51,17 @@ public class AchieveList : MonoBehaviour
 
 
 
-		bool b = true;
+		bool allEarned = true;
 		for (int i = 0; i < items.Length; i++) 
 		{
 			if (i != 39 && !items[i].isEarned)
 			{
-				b = false;
+				allEarned = false;
 				break;
 			}
 		}
 
-		if (b)
+		if (allEarned)
 			CheckForNewAchievement(39, 100);
 	}
 
@@ -123,7 +123,7 @@ public class AchieveList : MonoBehaviour
 
 		allPoints = 0;
 
-		bool b = true;
+		bool allEarned = true;
 
 		for (int i = 0; i < items.Length; i++) 
 		{
@@ -138,11 +138,11 @@ public class AchieveList : MonoBehaviour
 			else
 			{
 				items[i].isEarned = false;
-				b = false;
+				allEarned = false;
 			}
 		}
 
-		items[39].isEarned = b;
+		items[39].isEarned = allEarned;
 		if (items[39].isEarned)
 			allPoints += items[39].points;
 	}
