@@ -180,10 +180,10 @@ public class Achievements : MonoBehaviour
 	{
 		items[i] = (AchieveItem)Instantiate(itemPrefab);
 		
-		int num = AchieveList.Instance.items[i].guiId - 1;
-		items[i].page = num / itemsOnPage;
+		int guiIndex = AchieveList.Instance.items[i].guiId - 1;
+		items[i].page = guiIndex / itemsOnPage;
 		items[i].transform.parent = transform;
-		items[i].transform.position = startPos + (num%itemsInCol)*rowOffset + ((num%itemsOnPage)/itemsInCol)*columnOffset;
+		items[i].transform.position = startPos + (guiIndex%itemsInCol)*rowOffset + ((guiIndex%itemsOnPage)/itemsInCol)*columnOffset;
 	}
 
 	void Reload()
