@@ -24,8 +24,7 @@ public class Lang
             Debug.Log("Wrong text id");
             return null;
         }
-        string outStr = text[id];
-        return outStr;
+        return text[id];
     }
 
     public static string GetTextWithNum(int id, int num)
@@ -36,8 +35,7 @@ public class Lang
             Debug.Log("Wrong text id");
             return null;
         }
-        string outStr = text[id].Replace("%d", num.ToString());
-        return outStr;
+        return text[id].Replace("%d", num.ToString());
     }
 	
 	public static string GetTextWithText(int id, string inText)
@@ -90,15 +88,15 @@ public class Lang
             {
                 continue; //if this string doesn't start with digit
             }
-            char[] num = new char[maxCharsInNumber];
+            char[] idChars = new char[maxCharsInNumber];
             int i = 0;
             for (; (i < count) && (line[i] != ';') && (i < maxCharsInNumber); i++)
             {
-                num[i] = line[i];
+                idChars[i] = line[i];
             }
-            string num2 = new string(num);
+            string idStr = new string(idChars);
             int id;
-            if (!int.TryParse(num2, out id))
+            if (!int.TryParse(idStr, out id))
             {
                 Debug.Log("Error in line: " + numStr + ". Can't transfrom string id to int.");
                 continue;
