@@ -31,9 +31,7 @@ public class ShowFPS : MonoBehaviour
             // display two fractional digits (f2 format)
             float fps = accum / frames;
 			
-			string str = string.Format("{0:F2} FPS", fps);
-			
-            txt.text=str;
+            txt.text=string.Format("{0:F2} FPS", fps);
             
             if (fps < 10)
                 this.txt.color = Color.red; 
