@@ -254,7 +254,7 @@ public class MainMenu : MonoBehaviour {
             case MMCamera.camEvents.mainBookComplete:
                 ChangeState(mainMenuState.map);
                 break;
-            case MMCamera.camEvents.mainBoolRevComplete:
+            case MMCamera.camEvents.mainBookRevComplete:
                 break;
             case MMCamera.camEvents.book2Complete:
                 ChangeState(mainMenuState.authors);
@@ -594,7 +594,7 @@ public class MMCamera
 		bookOpen,
 		
 		mainBookComplete,
-		mainBoolRevComplete,
+		mainBookRevComplete,
 		
 		book2Complete,
 		book1Complete,
@@ -729,7 +729,7 @@ public class MMCamera
 				if(targ == point.main){
 					if(!anim.isPlaying)
 					{
-						camEvent(camEvents.mainBoolRevComplete);
+						camEvent(camEvents.mainBookRevComplete);
 					}
 					if(anim[mainBookRev].time >= 0.8f && !useEvent1)
 					{
