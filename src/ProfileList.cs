@@ -75,9 +75,9 @@ public class ProfileProgress {
   
   public ProfileProgress() {
     allStars = 0;
-    seasonStars = new int[7];
-    items = new ProfileProgressItem[56];
-    for (int i = 0; i < 56; ++i) {
+    seasonStars = new int[Map.maxSeason];
+    items = new ProfileProgressItem[Map.maxLevel];
+    for (int i = 0; i < Map.maxLevel; ++i) {
       items[i] = new ProfileProgressItem();
       items[i].level = i+1;
     }
@@ -102,12 +102,12 @@ public class ProfileProgress {
   }
   public void CountStars() {
     allStars = 0;
-    for (int i = 0; i < 7; ++i) {
+    for (int i = 0; i < Map.maxSeason; ++i) {
       seasonStars[i] = 0;
     }
     lastLvl = -1;
     LevelItem [] list = LevelList.Instance.items;
-    for (int i = 0; i < 56; ++i) {
+    for (int i = 0; i < Map.maxLevel; ++i) {
       if (lastLvl == -1 && items[i].tryCnt == 0) lastLvl = i;
       int star = 0;
       if (items[i].tryCnt > 0) {
