@@ -211,73 +211,73 @@ public class ProfileAchieve {
   }
 
   public void AddInfo(int [] info, bool levelComplete) {
-    gold += info[0];
-    wood += info[1];
-    food += info[2];
-    stone += info[3];
-    worker += info[4];
+    gold += info[(int)Achieve.Types.gold];
+    wood += info[(int)Achieve.Types.wood];
+    food += info[(int)Achieve.Types.food];
+    stone += info[(int)Achieve.Types.stone];
+    worker += info[(int)Achieve.Types.worker];
     
-    spendGold += info[5];
-    spendWood += info[6];
-    spendFood += info[7];
-    spendStone += info[8];
+    spendGold += info[(int)Achieve.Types.spendGold];
+    spendWood += info[(int)Achieve.Types.spendWood];
+    spendFood += info[(int)Achieve.Types.spendFood];
+    spendStone += info[(int)Achieve.Types.spendStone];
     
-    if (info[9] > maxGold) maxGold = info[9];
-    if (info[10] > maxWood) maxWood = info[10];
-    if (info[11] > maxFood) maxFood = info[11];
-    if (info[12] > maxStone) maxStone = info[12];
+    if (info[(int)Achieve.Types.maxGold] > maxGold) maxGold = info[(int)Achieve.Types.maxGold];
+    if (info[(int)Achieve.Types.maxWood] > maxWood) maxWood = info[(int)Achieve.Types.maxWood];
+    if (info[(int)Achieve.Types.maxFood] > maxFood) maxFood = info[(int)Achieve.Types.maxFood];
+    if (info[(int)Achieve.Types.maxStone] > maxStone) maxStone = info[(int)Achieve.Types.maxStone];
     
-    buildings += info[13];
-    sawmill += info[14];
-    market += info[15];
-    houses += info[16];
-    upgradedHouses += info[17];
+    buildings += info[(int)Achieve.Types.buildings];
+    sawmill += info[(int)Achieve.Types.sawmill];
+    market += info[(int)Achieve.Types.market];
+    houses += info[(int)Achieve.Types.houses];
+    upgradedHouses += info[(int)Achieve.Types.upgradedHouses];
     
-    house1 += info[18];
-    house2 += info[19];
-    house3 += info[20];
-    house4 += info[21];
+    house1 += info[(int)Achieve.Types.house1];
+    house2 += info[(int)Achieve.Types.house2];
+    house3 += info[(int)Achieve.Types.house3];
+    house4 += info[(int)Achieve.Types.house4];
 	
-	house1Up += info[22];
-    house2Up += info[23];
-    house3Up += info[24];
-	house4Up += info[25];
+	house1Up += info[(int)Achieve.Types.house1Up];
+    house2Up += info[(int)Achieve.Types.house2Up];
+    house3Up += info[(int)Achieve.Types.house3Up];
+	house4Up += info[(int)Achieve.Types.house4Up];
     
-    destroyer += info[26];
-    feedPlant += info[27];
-    feedYeti  += info[28];
-    feedRobot  += info[29];
-    feedMermaid += info[30];
-    repairBridge += info[31];
+    destroyer += info[(int)Achieve.Types.destroyer];
+    feedPlant += info[(int)Achieve.Types.feedPlant];
+    feedYeti  += info[(int)Achieve.Types.feedYeti];
+    feedRobot  += info[(int)Achieve.Types.feedRobot];
+    feedMermaid += info[(int)Achieve.Types.feedMermaid];
+    repairBridge += info[(int)Achieve.Types.repairBridge];
     
-    mineGold += info[32];
-    mineWood += info[33];
-    mineFood += info[34];
+    mineGold += info[(int)Achieve.Types.mineGold];
+    mineWood += info[(int)Achieve.Types.mineWood];
+    mineFood += info[(int)Achieve.Types.mineFood];
 
-        renta += info[38];
-    trees += info[39];
+        renta += info[(int)Achieve.Types.renta];
+    trees += info[(int)Achieve.Types.trees];
    
-    buildTrain += info[58];
-    repairLift += info[59];
-    explodeBlockage += info[60];
+    buildTrain += info[(int)Achieve.Types.buildTrain];
+    repairLift += info[(int)Achieve.Types.repairLift];
+    explodeBlockage += info[(int)Achieve.Types.explodeBlockage];
     
-    buildTitan += info[61];
-    buildAirship += info[62];
-    extinguishFire += info[63];
+    buildTitan += info[(int)Achieve.Types.buildTitan];
+    buildAirship += info[(int)Achieve.Types.buildAirship];
+    extinguishFire += info[(int)Achieve.Types.extinguishFire];
     
-    emptyGoldMine += info[69];
-    findAirship += info[70];
+    emptyGoldMine += info[(int)Achieve.Types.emptyGoldMine];
+    findAirship += info[(int)Achieve.Types.findAirship];
 
     if (levelComplete) {
-      noSawmill += info[35];
-      noMarket += info[36];
-      noHireWorker += info[37];
-      complete_1_1 += info[57];
-      completeAllMiss += info[64];
-      completeMissWith10Workers += info[65];
-      completeMissWith3Lab += info[66];
-      completeAnyMissMidnight += info[67];
-      completeMissWithAllBuildings += info[68];
+      noSawmill += info[(int)Achieve.Types.noSawmill];
+      noMarket += info[(int)Achieve.Types.noMarket];
+      noHireWorker += info[(int)Achieve.Types.noHireWorker];
+      complete_1_1 += info[(int)Achieve.Types.complete_1_1];
+      completeAllMiss += info[(int)Achieve.Types.completeAllMiss];
+      completeMissWith10Workers += info[(int)Achieve.Types.completeMissWith10Workers];
+      completeMissWith3Lab += info[(int)Achieve.Types.completeMissWith3Lab];
+      completeAnyMissMidnight += info[(int)Achieve.Types.completeAnyMissMidnight];
+      completeMissWithAllBuildings += info[(int)Achieve.Types.completeMissWithAllBuildings];
 	} 
   }
 }
