@@ -774,7 +774,7 @@ public class ti_BuildSawmill : TriggerItem{
 			
 			UpdateTrigger(dt);
 			
-			if(TaskMan.Instance.info[130] > 0)  //наша цель - 1 лесопилка - ттрогать не нужно
+			if(TaskMan.Instance.info[(int)TaskMan.TaskType.sawmill] > 0)  //наша цель - 1 лесопилка - ттрогать не нужно
 				return;
 			
 			
@@ -898,7 +898,7 @@ public class ti_UpgradeHouse : TriggerItem{
 			if(state > 0 && !GameRes.Instance.HaveRes(places[0].house.Upgrades[1].Upgrade[1]))
 				HideTrigger();
 			
-			if(TaskMan.Instance.info[115] >= 5){
+			if(TaskMan.Instance.info[(int)TaskMan.TaskType.house1up] >= 5){
 				if(state > 0)
 					HideTrigger();
 				return;
