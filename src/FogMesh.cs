@@ -16,8 +16,8 @@ public class FogMesh : MonoBehaviour
         meshFilter = GetComponent<MeshFilter>();
         mesh = meshFilter.mesh;
 
-        szX = 1024f / (float)densityX;
-        szY = 768f / (float)densityY;
+        szX = dScreen.needW / (float)densityX;
+        szY = dScreen.needH / (float)densityY;
 
         float offSetX = szX / 2.0f;
         float offSetY = szY / 2.0f;
@@ -56,7 +56,7 @@ public class FogMesh : MonoBehaviour
         Vector2[] uv = new Vector2[nVertices];
         for (int i = 0; i < nVertices; i++)
         {
-            uv[i] = new Vector2(vertices[i].x / 1024, vertices[i].y / 768);
+            uv[i] = new Vector2(vertices[i].x / dScreen.needW, vertices[i].y / dScreen.needH);
         }
 
         mesh.uv = uv;
