@@ -4,7 +4,7 @@ public class CutSceneEnd : MonoBehaviour {
 	private const int startTxtId = 1600;
 	private const int maxTitre = 8;
 
-	public enum states { logo, titre, thanks, theEnd, compete }
+	public enum states { logo, titre, thanks, theEnd, complete }
 	states state;
 
 	public Animation animWorker1, animWorker2, animWorker3, animWorker4;
@@ -61,7 +61,7 @@ public class CutSceneEnd : MonoBehaviour {
 		timerToEnd -= dt;
 		if (timerToEnd < 0 && timerToEnd + dt >= 0) dMain.Instance.GoToMap();
 		
-		if (timerToEnd < 3 && state == states.compete && !hidedBg) {
+		if (timerToEnd < 3 && state == states.complete && !hidedBg) {
 			alpha.Change(0);
 			hidedBg = true;
 		}
@@ -73,7 +73,7 @@ public class CutSceneEnd : MonoBehaviour {
 			}
 		} else if (alpha.Complete == -1) {
 			hideTimer -= dt;
-			if (hideTimer < 0 && state != states.compete) {
+			if (hideTimer < 0 && state != states.complete) {
 				Change();
 			}
 		}
@@ -113,10 +113,10 @@ public class CutSceneEnd : MonoBehaviour {
 
 	void alpha_OnComplete () {
 		if (alpha.Complete == 1) {
-			if (state == states.theEnd) state = states.compete;
+			if (state == states.theEnd) state = states.complete;
 
 			if (state == states.logo) displayTimer = logoDisplayTime;
-			else if (state == states.compete) {
+			else if (state == states.complete) {
 				displayTimer = theEndDisplayTime;
 			} else displayTimer = titreDisplayTime;
 		} else if (alpha.Complete == -1) {
@@ -134,7 +134,7 @@ public class CutSceneEnd : MonoBehaviour {
 			thanks.color = new Color(thanks.color.r, thanks.color.g, thanks.color.b, a);
 		} else if (state == states.theEnd) {
 			theEnd.color = new Color(theEnd.color.r, theEnd.color.g, theEnd.color.b, a);
-		} else if (state == states.compete) {
+		} else if (state == states.complete) {
 			bg.color = new Color(bg.color.r, bg.color.g, bg.color.b, a);
 		}
 	}
