@@ -38,9 +38,9 @@ public class dProgress : MonoBehaviour {
 			if (spriteSlider != null) spriteSlider.transform.position = new Vector3(transf.position.x, transf.position.y + progrSize, transf.position.z - 0.1f);
 
 			if (flipped) {
-			float uvY = progrSize / atlasWidth;
-				uv[2].x = uv[0].x + uvY;
-				uv[3].x = uv[1].x + uvY;
+			float uvX = progrSize / atlasWidth;
+				uv[2].x = uv[0].x + uvX;
+				uv[3].x = uv[1].x + uvX;
 			} else {
 			float uvY = progrSize / atlasHeight;
 				uv[2].y = uv[0].y + uvY;
