@@ -498,8 +498,8 @@ public class ti_RepairHouse : TriggerItem{
 			
 			UpdateTrigger(dt);
 			
-			bool b1 = place1.Broken && place1.IsHouse();
-			bool b2 = place2.Broken && place2.IsHouse();
+			bool broken1 = place1.Broken && place1.IsHouse();
+			bool broken2 = place2.Broken && place2.IsHouse();
 			
 			if(state > 0 && !GameRes.Instance.HaveRes(place1.house.BuildInfo[1].Repair[1]))
 				HideTrigger();
@@ -508,20 +508,20 @@ public class ti_RepairHouse : TriggerItem{
 			
 			if(state == 0){   //не активен
 				if(haveRes){
-					if(b1 || b2){
+					if(broken1 || broken2){
 						if(cdTimer <= 0){
-							if((b1 && place1.focus) || (place2.focus &&b2)){
+							if((broken1 && place1.focus) || (place2.focus &&broken2)){
 								ShowMsg();
 								arrow.Show(arrowInfo[2]);
 								state = 2;
 							}
-							else if((b1 || b2)){
+							else if((broken1 || broken2)){
 								state = 1;
-								if(b1){
+								if(broken1){
 									arrow.Show(arrowInfo[0]);
 									ShowMsg();
 								}
-								else if(b2){
+								else if(broken2){
 									arrow.Show(arrowInfo[1]);
 								}
 							}
@@ -531,7 +531,7 @@ public class ti_RepairHouse : TriggerItem{
 			}
 			else if(state == 1){  //ждем выделения поломанного дома
 				if(Message.Is(Message.MessTypes.freePlaceSelect)){
-					if((b1 && place1.focus) || (b2 && place2.focus)){
+					if((broken1 && place1.focus) || (broken2 && place2.focus)){
 						arrow.Show(arrowInfo[2]);
 						state = 2;
 					}
@@ -546,9 +546,9 @@ public class ti_RepairHouse : TriggerItem{
 						HideTrigger();
 					else{
 						state--;
-						if(b1)
+						if(broken1)
 							arrow.Show(arrowInfo[0]);
-						else if(b2)
+						else if(broken2)
 							arrow.Show(arrowInfo[1]);
 					}
 				}
