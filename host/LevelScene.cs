@@ -360,18 +360,18 @@ static partial class LevelScene
     gi.mineBalanceTxt = Text("mineBalance", b, 600, 110);
     gi.noTotemForPlaceTxt = Text("noTotem", b, 600, 84);
     gi.timerRentaTxt = Text("rentTimer", b, 450, 84, "", true);
-    Transform top2 = top.transform;
-    gi.taskTitleTxt = Text("tasksTitle", top2, 800, 750, "", true);
-    gi.levelNameTxt = Text("levelTitle", top2, 400, 760, "", true);
+    Transform topTransf = top.transform;
+    gi.taskTitleTxt = Text("tasksTitle", topTransf, 800, 750, "", true);
+    gi.levelNameTxt = Text("levelTitle", topTransf, 400, 760, "", true);
     gi.eventTimerTxt = Text("eventTimer", events.transform, 512, 700);
-    gi.taskBg = Obj("taskBg", top2, 800, 700).transform;
-    gi.menuBtn = Button("menuBtn", top2, 980, 700, 60, 30);
+    gi.taskBg = Obj("taskBg", topTransf, 800, 700).transform;
+    gi.menuBtn = Button("menuBtn", topTransf, 980, 700, 60, 30);
     gi.stars = Many(3, i => new EndLevelStar {
-      transfContainer = Obj("star" + (i + 1), top2, 60, 650 - 40 * i).transform,
-      animMove = Anim("starMove" + (i + 1), top2, Clip("fall", 1), Clip("complete", 1)),
-      animRot = Anim("starTurn" + (i + 1), top2, Clip("spr_4", 1), Clip("turn", 1)),
-      ps = Particles("starDust" + (i + 1), top2, false),
-      ps_star = Particles("starShine" + (i + 1), top2, false),
+      transfContainer = Obj("star" + (i + 1), topTransf, 60, 650 - 40 * i).transform,
+      animMove = Anim("starMove" + (i + 1), topTransf, Clip("fall", 1), Clip("complete", 1)),
+      animRot = Anim("starTurn" + (i + 1), topTransf, Clip("spr_4", 1), Clip("turn", 1)),
+      ps = Particles("starDust" + (i + 1), topTransf, false),
+      ps_star = Particles("starShine" + (i + 1), topTransf, false),
       destr = "fall", complete = "complete", rot = "turn" });
   }
 
