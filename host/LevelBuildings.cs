@@ -101,7 +101,7 @@ static partial class LevelScene
     var all = new System.Collections.Generic.List<dRes>();
     if (workers > 0) all.Add(new dRes(dRes.ResType.Worker, workers));
     int[] counts = { gold, food, wood, stone };
-    for (int i = 0; i < 4; i++)
+    for (int i = 0; i < counts.Length; i++)
       if (counts[i] > 0) all.Add(new dRes((dRes.ResType)i, counts[i]));
     return all.ToArray();
   }
