@@ -113,8 +113,7 @@ static partial class LevelScene
   {
     var hole = Add<FogHole>("fogHole", fog, x, y);
     hole.sprite = hole.gameObject.AddComponent<tk2dSprite>();
-    var coll = hole.gameObject.AddComponent<d2DCircleCollider>();
-    hole.coll = coll;
+    hole.coll = hole.gameObject.AddComponent<d2DCircleCollider>();
     hole.spriteSize = 1;
     hole.maxRad = 120;
     hole.speed = 100;
