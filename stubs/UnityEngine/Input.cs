@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: the mouse, buttons, keys and typed text that the host feeds before
-// each frame (Engine.MouseTo, Engine.Press...). "Down" and "Up" last one frame.
+// each frame (Engine.MouseTo, Engine.MouseDown...). "Down" and "Up" last one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
