@@ -185,7 +185,7 @@ public class Steer {
 		transf.position = new Vector3(cur.x, cur.y, cur.y);
 		// z mirrors y as in SetPlace; the rotation turns CurAngleRad into degrees and adds half a
 		// turn.
-		transf.eulerAngles = new Vector3(0f, 0f, CurAngleRad*57.29578f+180f);
+		transf.eulerAngles = new Vector3(0f, 0f, CurAngleRad*Mathf.Rad2Deg+180f);
 	}
 	
 	private void PathComplete(pathError_t error) {
