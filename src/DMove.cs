@@ -73,7 +73,7 @@ public class DMove : MonoBehaviour
             SendMess = null;
 
             if (move.Staying) {
-                if (Delay == -1) {
+                if (Delay == idleState) {
                     SetState(WorkerState.idle);
                 }
                 else if (Visible || Delay == 0.0f) {
