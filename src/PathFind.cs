@@ -45,8 +45,7 @@ public class FNode {
 
 public class PathFind : MonoBehaviour {
 	/// <summary>
-	/// These are the cell values in data; SetObstacle(Vector3), ClearObstacle(Vector3) and SetPlace
-	/// write the literals 1 and 0 with the same meaning.
+	/// These are the cell values in data.
 	/// </summary>
 	private const byte walkable = 0;
 	private const byte obstacle = 1;
@@ -134,7 +133,7 @@ public class PathFind : MonoBehaviour {
 		if(sN.x<0 || sN.y<0 || gN.x<0 || gN.y<0 ||		// if out of bounds
 			sN.x>width-2 || sN.y>height-2 ||  			// if out of bounds
 			gN.x>width-2 || gN.y>height-2 ||			// if out of bounds
-			data[sN.y*width+sN.x]==1 || data[gN.y*width+gN.x]==1)	// if start or goal are obstacle
+			data[sN.y*width+sN.x]==obstacle || data[gN.y*width+gN.x]==obstacle)	// if start or goal are obstacle
 			return null;									// do nothing
 		return FindPath(sN, gN);
 	}
@@ -391,13 +390,13 @@ public class PathFind : MonoBehaviour {
 	}
 	public void SetObstacle (Vector3 pos) {
 		int node = GetNodeByPos(pos);
-		if(data[node]==0)
-			data[node] = 1;
+		if(data[node]==walkable)
+			data[node] = obstacle;
 	}
 	public void ClearObstacle (Vector3 pos) {
 		int node = GetNodeByPos(pos);
-		if(data[node]==1)
-			data[node] = 0;
+		if(data[node]==obstacle)
+			data[node] = walkable;
 	}
 	
 	/// <summary>
@@ -422,7 +421,7 @@ public class PathFind : MonoBehaviour {
 		int top  = (int)((center.y+h+hSize)/size);
 		for(int x=left; x<right; x++) {
 			for(int y=bot; y<top; y++) {
-				data[y*width+x] = 1;
+				data[y*width+x] = obstacle;
 			}
 		}
 	}
