@@ -210,15 +210,15 @@ public class PathFind : MonoBehaviour {
 				// A null result is treated as a cell that has not been reached yet.
 				FNode neighbor = heap.Contain(nn);
 				if(neighbor == null || g < neighbor.g) {
-				float h = g + FHeuristic(Mathf.Abs(gN.x-xx), Mathf.Abs(gN.y-yy));
+				float f = g + FHeuristic(Mathf.Abs(gN.x-xx), Mathf.Abs(gN.y-yy));
 					if(neighbor == null) {
-						neighbor = new FNode(nn, n, g, h);
+						neighbor = new FNode(nn, n, g, f);
 						heap.Add(neighbor);
 					}
 					else {
 						neighbor.parent = n;
 						neighbor.g = g;
-						neighbor.f = h;
+						neighbor.f = f;
 						heap.UpdateItem(neighbor);
 					}
 				}
