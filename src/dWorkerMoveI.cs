@@ -58,9 +58,9 @@ public class dWorkerMoveI
 		}
         this.path = path;
 
-        bool Straight = false;
+        bool reset = false;
         if (beg == end) {
-            Straight = true;
+            reset = true;
         }
 
 		if(path[0] == beg) {
@@ -71,7 +71,7 @@ public class dWorkerMoveI
         ip = 0;
         end = path[ip];
 
-		if (Straight) {
+		if (reset) {
 			cur = data[beg];
 			dir = data[end] - data[beg];
 			dir.Normalize();
