@@ -69,7 +69,7 @@ public class DMove : MonoBehaviour
             moveSpeed = wheelBarrowSpeed;
         }
 
-        if (TatgetNodeId == 0) {
+        if (TargetNodeId == 0) {
             SendMess = null;
 
             if (move.Staying) {
@@ -146,7 +146,7 @@ public class DMove : MonoBehaviour
         }
     }
 
-    int TatgetNodeId {
+    int TargetNodeId {
         get {
             if (Way.Length == 0) return -1;
             return Way[Way.Length - 1];
