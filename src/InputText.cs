@@ -75,7 +75,7 @@ public class InputText : MonoBehaviour {
 					refreshText = true;
 				}
 				else {
-					// Ignore tab, escape character and prevent further characters being inserted beyond maxCharactersPerLine					
+					// Ignore tab, escape character and prevent further characters being inserted beyond maxCharacterLength					
 				}
 			}
 		}
