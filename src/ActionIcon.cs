@@ -112,7 +112,7 @@ public class ActionIcon : MonoBehaviour {
       sprite.scale = new Vector3(scale, scale, 1);
     }
 
-    if ((int)curIcon > (int)actionIcon_t.d && curIcon != actionIcon_t.stateNoWay) {
+    if (curIcon > actionIcon_t.d && curIcon != actionIcon_t.stateNoWay) {
       periodTimer += deltaT;
       if (periodTimer >= period) {
         periodTimer = 0.0f;
