@@ -84,8 +84,7 @@ public class DropProduct : MonoBehaviour
 		Type = type;
 		Count = count;
 		showText.text = "+" + Count.ToString();
-		int spriteId = GameConst.GetProdSi(type);
-		sprite.spriteId = spriteId;
+		sprite.spriteId = GameConst.GetProdSi(type);
 	}
 	
 	public void SetId(int id)
