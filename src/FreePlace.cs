@@ -179,9 +179,9 @@ public class FreePlace : Base
 			{
 				n = maxBuildState;
 			}
-			if(brok && LevelInfo.Instance.season == LevelInfo.seasonType.winter && (int)type >= 3 && (int)type <= 6)
+			if(brok && LevelInfo.Instance.season == LevelInfo.seasonType.winter && type >= TE.GameObjType.house1 && type <= TE.GameObjType.house4)
 			{
-				spId = siFrozenHouse[(int)type-3+1];
+				spId = siFrozenHouse[(int)type-(int)TE.GameObjType.house1+1];
 			}
             else
             {
@@ -925,7 +925,7 @@ public class FreePlace : Base
 	
 	void SetSnowSi(TE.GameObjType objT)
 	{
-		snowSpr.spriteId = siSnow[(int)objT - 2];
+		snowSpr.spriteId = siSnow[(int)objT - (int)TE.GameObjType.place];
 	}
 	
 	bool IsNextHouse()
@@ -1114,7 +1114,7 @@ public class FreePlace : Base
 	void DropProductAftetDestroy(TE.GameObjType type)
 	{
 		G.Drop.Drop(CurBuildInfo.Build,new Vector3(transf.position.x,transf.position.y-30,0), true);
-		if((int)type >= 3 && (int)type <= 6)
+		if(type >= TE.GameObjType.house1 && type <= TE.GameObjType.house4)
 		{
 			if(hasUpgrade)
 			{
