@@ -317,7 +317,7 @@ public class FreePlace : Base
 			{
 				if(IsHouse())
 				{
-					produceProgress.Progress = houseTimer/(float)produceTime;
+					produceProgress.Progress = houseTimer/produceTime;
 					if(hasUpgrade)
 					{
 						AddTaskInfoAboutUpgratedHouse(1);
@@ -856,7 +856,7 @@ public class FreePlace : Base
 				curProduceTime = produceTime;
 			}
 			houseTimer += dMain.dt;
-			produceProgr = ((float)houseTimer/(float)(curProduceTime));
+			produceProgr = (houseTimer/curProduceTime);
 			if(mT.IsHover || focus)
 			{
 				produceProgress.Progress = produceProgr;
