@@ -106,13 +106,13 @@ public class FreePlace : Base
 	{
 		set
 		{
-			bool showActionIFrozen = (haveTotem != value);
+			bool totemChanged = (haveTotem != value);
 			haveTotem = value;
 			if(haveTotem &&focus)
 			{
 				SetGIMode();
 			}
-			if(showActionIFrozen && haveTotem)
+			if(totemChanged && haveTotem)
 			{
 				SetActionIcon();
 			}
