@@ -1972,7 +1972,6 @@ public class FreePlace : Base
 	
 	void SetGIMode()
 	{
-		bool isBeginAction = true;
 		if(focus)
 		{
 			G.GI.SetCallBack(new MiddleGI.ButtonMouseAction(CallBackGI));
@@ -2008,7 +2007,7 @@ public class FreePlace : Base
 			{
 				G.GI.IconSpriteId = siIcon;
 				
-				if(waitForWorker == isBeginAction)
+				if(waitForWorker)
 				{
 					G.GI.Buttons[0].Visible = true;
 				}
