@@ -526,7 +526,7 @@ public class MiddleGI : MonoBehaviour
     //********************************************************************************
     private void InitializeObjectInfo()
     {
-        info = new objectInfo[44];
+        info = new objectInfo[(int)TE.GameObjType.last];
         info[(int)TE.GameObjType.none] = new objectInfo(108, Lang.GetText(200), Lang.GetText(250), SprModes.none, SprModes.none);
         info[(int)TE.GameObjType.mainHouse] = new objectInfo(122, Lang.GetText(201), Lang.GetText(251), SprModes.none, SprModes.Hireworker);
         info[(int)TE.GameObjType.place] = new objectInfo(66, Lang.GetText(202), Lang.GetText(252), SprModes.none, SprModes.HouseBuilding);
