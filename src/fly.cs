@@ -15,8 +15,7 @@ public class fly : MonoBehaviour
 		
 		Matrix4x4 mt=new Matrix4x4();
 		mt.SetTRS(Vector3.zero,this.transform.rotation,new Vector3(1,1,1));
-		Vector3 tdir=mt.MultiplyVector(dir);
-		transfDir=new Vector3(tdir.x,tdir.y,tdir.z);
+		transfDir=mt.MultiplyVector(dir);
 		
 		this.transform.position+=transfDir*10*Time.deltaTime;
 	}
