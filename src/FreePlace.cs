@@ -320,7 +320,7 @@ public class FreePlace : Base
 					produceProgress.Progress = houseTimer/produceTime;
 					if(hasUpgrade)
 					{
-						AddTaskInfoAboutUpgratedHouse(1);
+						AddTaskInfoAboutUpgradedHouse(1);
 					}
 					if(hasDefense)
 					{
@@ -577,7 +577,7 @@ public class FreePlace : Base
 			{
 				if(hasUpgrade)
 				{
-					AddTaskInfoAboutUpgratedHouse(1);
+					AddTaskInfoAboutUpgradedHouse(1);
 				}
 					
 				if(hasDefense)
@@ -985,7 +985,7 @@ public class FreePlace : Base
 	{
 		if(state == eState.inDestroy)
 		{
-			DropProductAftetDestroy(objType);
+			DropProductAfterDestroy(objType);
 			houseTimer = 0;
 			
 			if(prevState != eState.broken)
@@ -998,7 +998,7 @@ public class FreePlace : Base
 				if(hasUpgrade)
 				{
 					hasUpgrade = false;
-					AddTaskInfoAboutUpgratedHouse(-1);
+					AddTaskInfoAboutUpgradedHouse(-1);
 				}
 				
 				if(hasDefense)
@@ -1057,7 +1057,7 @@ public class FreePlace : Base
 			state = eState.normal;
 			hasUpgrade = true;
 			upgrade.Visible = true;
-			AddTaskInfoAboutUpgratedHouse(1);
+			AddTaskInfoAboutUpgradedHouse(1);
 		}
 		else if(state == eState.inDefense)
 		{
@@ -1101,7 +1101,7 @@ public class FreePlace : Base
 		}
 	}
 	
-	void AddTaskInfoAboutUpgratedHouse(int val)
+	void AddTaskInfoAboutUpgradedHouse(int val)
 	{
 		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.house1up + Level -1), val);
 	}
@@ -1111,7 +1111,7 @@ public class FreePlace : Base
 		TaskMan.Instance.AddInfoTask((TaskMan.TaskType.house1def + Level -1), val);
 	}
 	
-	void DropProductAftetDestroy(TE.GameObjType type)
+	void DropProductAfterDestroy(TE.GameObjType type)
 	{
 		G.Drop.Drop(CurBuildInfo.Build,new Vector3(transf.position.x,transf.position.y-30,0), true);
 		if(type >= TE.GameObjType.house1 && type <= TE.GameObjType.house4)

@@ -42,7 +42,7 @@ public class Hydrant : Base
 
         allTime = repairTime + extinguishTime;
         pscFire = new PSController( fireRoot );
-        fireEmission = new ChangeValueF( 1.0f / extinguishTime, SetFireEmissoin );
+        fireEmission = new ChangeValueF( 1.0f / extinguishTime, SetFireEmission );
         fireEmission.Value = 1;
 
         selected.Hide();
@@ -194,7 +194,7 @@ public class Hydrant : Base
         }
     }
 
-    private void SetFireEmissoin( float val )
+    private void SetFireEmission( float val )
     {
         pscFire.EmissionRate = val;
     }

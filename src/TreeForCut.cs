@@ -64,7 +64,7 @@ public class TreeForCut : Base
 		get { return mT.IsHover; }
 	}
 
-	public bool GoTuCut(System.Action call, System.Action callCome)
+	public bool GoToCut(System.Action call, System.Action callCome)
 	{
 		callBackFinishCut = call;
 		callBackComeToCut = callCome;

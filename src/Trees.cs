@@ -163,7 +163,7 @@ public class Trees : MonoBehaviour
 			{
 				if(TreeArray[i].State == TreeForCut.TreeState_t.stay && TreeArray[i].AddWood > 0)
 				{
-					if(TreeArray[i].GoTuCut(callBackFinishCut, callBackComeToPlace))
+					if(TreeArray[i].GoToCut(callBackFinishCut, callBackComeToPlace))
 					{
 						dMain.Instance.StartLevel();
 						Message.Add(Message.MessTypes.sendWorkerToCutTree);
