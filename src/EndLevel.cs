@@ -35,7 +35,7 @@ public class EndLevel : MonoBehaviour {
   private int getStars;
   private float showGuiTimer;
 
-  private CustomUtil.ChangeValueF chageAlpha;
+  private CustomUtil.ChangeValueF changeAlpha;
 
   private float starTimer;
   private int iStar;
@@ -56,7 +56,7 @@ public class EndLevel : MonoBehaviour {
     getStars = GameTimer.Instance.Stars;
     timeTitleTxt.text = Lang.GetText(27);
     timeTxt.text = GameTimer.GetMinSecStrByTime(GameTimer.Instance.playTime);
-    chageAlpha.Value = 0.0f;
+    changeAlpha.Value = 0.0f;
     state = elStates.fireworks;
     showGuiTimer = 0.0f;
     starTimer = 0.0f;
@@ -77,7 +77,7 @@ public class EndLevel : MonoBehaviour {
 
   private void Awake () {
     dMain.Instance._EndLevel = this;
-    chageAlpha = new CustomUtil.ChangeValueF(1.5f, SetAlpha);
+    changeAlpha = new CustomUtil.ChangeValueF(1.5f, SetAlpha);
     state = elStates.waitForLevelComplete;
     Visible = false;
     textMesh.text = Lang.GetText(25);
@@ -93,7 +93,7 @@ public class EndLevel : MonoBehaviour {
       showGuiTimer += dMain.npDt;
       if (showGuiTimer >= 2.5f) {
         Visible = true;
-        chageAlpha.Change(1.0f);
+        changeAlpha.Change(1.0f);
         okBtn.Enter();
         restartBtn.Enter();
         state = elStates.gui;
@@ -107,7 +107,7 @@ public class EndLevel : MonoBehaviour {
       }
     }
 
-      chageAlpha.UpdateVal(dMain.npDt);
+      changeAlpha.UpdateVal(dMain.npDt);
 
   }
 }

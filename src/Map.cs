@@ -49,7 +49,7 @@ public class Map : MonoBehaviour
 	
 	MapStates state;
 	
-	public void EnterAafterLastLevel()
+	public void EnterAfterLastLevel()
 	{
 		state = MapStates.history;
 		

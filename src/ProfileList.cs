@@ -61,7 +61,7 @@ public class ProfileOptions {
     music = dProfile.defMusicVolume;
     effects = dProfile.defEffectVolume;
     mute = false;
-    cursor = dProfile.defCursur;
+    cursor = dProfile.defCursor;
     fullscreen = dProfile.defFullScreen;
   }
 }

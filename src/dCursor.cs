@@ -21,7 +21,7 @@ public class dCursor : MonoBehaviour {
 
   void Awake() {
     G.Curs = this;
-    CustomCursor = dProfile.defCursur;
+    CustomCursor = dProfile.defCursor;
   }
 
   void Update() {

@@ -342,7 +342,7 @@ public class dMain : MonoBehaviour
         mainMenu.Enter(true);
         if (state == gameState.endLevel && lastLvl == 55) {
           Debug.Log("enter after last lvl");
-          mainMenu.map.EnterAafterLastLevel();
+          mainMenu.map.EnterAfterLastLevel();
         }
       }
     } else if (state == gameState.lastScene) {

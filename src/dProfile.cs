@@ -9,7 +9,7 @@ public class dProfile : MonoBehaviour {
 
   public const float defMusicVolume = 0.3f;
   public const float defEffectVolume = 0.75f;
-  public const bool defCursur = true;
+  public const bool defCursor = true;
   public const bool defFullScreen = true;
 
   public ProfileList profile;
