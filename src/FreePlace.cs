@@ -181,7 +181,7 @@ public class FreePlace : Base
 			}
 			if(brok && LevelInfo.Instance.season == LevelInfo.seasonType.winter && type >= TE.GameObjType.house1 && type <= TE.GameObjType.house4)
 			{
-				spId = siFrozenHouse[(int)type-(int)TE.GameObjType.house1+1];
+				spId = siFrozenHouse[type-TE.GameObjType.house1+1];
 			}
             else
             {
@@ -925,7 +925,7 @@ public class FreePlace : Base
 	
 	void SetSnowSi(TE.GameObjType objT)
 	{
-		snowSpr.spriteId = siSnow[(int)objT - (int)TE.GameObjType.place];
+		snowSpr.spriteId = siSnow[objT - TE.GameObjType.place];
 	}
 	
 	bool IsNextHouse()
